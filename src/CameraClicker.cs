@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CameraClicker : MonoBehaviour
+{
+	
+	void Start ()
+	{	
+    	Input.multiTouchEnabled = false;
+	}	
+}

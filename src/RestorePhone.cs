@@ -1,0 +1,20 @@
+/*
+ * Clears the shared broken flag of the phone, if its checks pass and it has not already been
+ * applied as a single-time modifier.
+ */
+using UnityEngine;
+
+public class RestorePhone : ScriptConditionModify
+{
+    public override void ApplyCondition()
+    {
+        if (!ConditionsMet())
+            return;
+        if (ShouldNotBeDone())
+        {
+            return;
+        }
+        _hasBeenApplied = true;
+        ScriptPhoneItem.broken = false;
+    }
+}
