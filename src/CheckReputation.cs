@@ -27,7 +27,7 @@ public class CheckReputation : ScriptConditionCheck
 
 		int count = 0;
 		// Linear search by exact name; the first match wins.
-		while(count < gameVariables.count && characterName != gameVariables.characterNames[count])
+		while(count < gameVariables.characterCount && characterName != gameVariables.characterNames[count])
 		{
 			++count;
 		}

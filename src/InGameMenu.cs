@@ -231,7 +231,7 @@ public class InGameMenu : MonoBehaviour {
 
 	void Update () 
 	{
-		if (GameState.Instance.state == GameState.State.RUNNING 
+		if (GameState.Instance.state == GameState.State.NEUTRAL 
 		    && _menuAnimState == InGameMenuAnimState.HIDDEN 
 		    && GameState.GetCurBG() != null 
 		    && GameState.GetCurBG().disablesInterface == false)
@@ -363,7 +363,7 @@ public class InGameMenu : MonoBehaviour {
 					}
 					break;
 				case InGameMenuAnimState.MINIMIZED:
-					if (GameState.Instance.state != GameState.State.RUNNING)
+					if (GameState.Instance.state != GameState.State.NEUTRAL)
 					{
 						_menuAnimState = InGameMenuAnimState.HIDDEN;
 					}

@@ -4,8 +4,8 @@
  * and AddLevel completes it. LoadLevel is the foreground path; it switches GameState to LOADING so
  * OnGUI draws a progress bar fed by the loader operation, then restores the state it found.
  * LoadLevelAsync is the quiet background path used by Preloader, which drains a queue one location
- * at a time and waits out cutscenes and loading. AddToPreload and UnloadLevel drop locations the
- * current one no longer needs by destroying their root objects.
+ * at a time and waits out cutscenes and loading; AddToPreload fills that queue. AddToPreload and
+ * UnloadLevel drop locations the current one no longer needs by destroying their root objects.
  */
 using UnityEngine;
 using System.Collections;
@@ -71,6 +71,7 @@ public class LevelLoader : MonoBehaviour {
 	//-current loader
 	Coroutine _currentLoader;
 	bool _stopPreloader;
+	bool _preloaderRunning;
 
 	//FUNCTIONS
 	public IEnumerator LoadLevel(string name, bool activateOnLoad) {
@@ -140,7 +141,7 @@ public class LevelLoader : MonoBehaviour {
 			while (inv.IsLoadingItems())
 				yield return null;
 
-		if (name.Length == 0) {
+		if (name.Length == 0 || _loaded.ContainsKey(name)) {
 			yield break;
 		}
 
@@ -168,10 +169,11 @@ public class LevelLoader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only prunes: every fully loaded location that is neither the caller's own scene nor listed
+	/// Prunes, then queues: every fully loaded location that is neither the caller's own scene nor listed
 	/// in s is destroyed and forgotten. Example: with A as the caller, B and C loaded, D still
 	/// loading and s = {B}, only C is removed. The keys are copied first because removing from a
-	/// Dictionary while enumerating it throws.
+	/// Dictionary while enumerating it throws. The listed locations not loaded, loading or queued
+	/// yet are then queued, and Preloader is started unless it is already running.
 	/// </summary>
 	public void AddToPreload(string[] s, ScriptSceneController caller) {
 		//-remove scenes that won't be needed when new system inserts theirs!
@@ -197,6 +199,16 @@ public class LevelLoader : MonoBehaviour {
 				}
 				_loaded.Remove(i);
 			}
+		}
+
+		for (int j = 0; j < s.Length; ++j)
+		{
+			if (!_loaded.ContainsKey(s[j]) && !_loadQueue.Contains(s[j])) _loadQueue.Enqueue(s[j]);
+		}
+		if (_loadQueue.Count > 0 && !_preloaderRunning)
+		{
+			_preloaderRunning = true;
+			StartCoroutine(Preloader());
 		}
 	}
 
@@ -226,6 +238,7 @@ public class LevelLoader : MonoBehaviour {
 			yield return _currentLoader = StartCoroutine(LoadLevelAsync(_loadQueue.Dequeue()));
 		}
 
+		_preloaderRunning = false;
 		print ("LL : Preloader finished working.");
 
 		yield break;

@@ -72,7 +72,7 @@ public class ObjectHint : MonoBehaviour
 	void OnGUI()
 	{
 		if(GameState.Instance.state == GameState.State.CLOSEUP ||
-		   GameState.Instance.state == GameState.State.OPEN_POINT)
+		   GameState.Instance.state == GameState.State.NEUTRAL)
 		{
 			DrawEye();
 		}

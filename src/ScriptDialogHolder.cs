@@ -152,7 +152,7 @@ public class ScriptDialogHolder : ScriptCondtionalEntityBase {
 	}
 	
 	protected virtual bool CheckState() {
-		return GameState.Instance.state == GameState.State.GAME || GameState.Instance.state == GameState.State.CLOSEUP || GameState.Instance.state == GameState.State.CUTSCENE;
+		return GameState.Instance.state == GameState.State.NEUTRAL || GameState.Instance.state == GameState.State.CLOSEUP || GameState.Instance.state == GameState.State.CUTSCENE;
 	}
 	
 	protected virtual void SetState() {

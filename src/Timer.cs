@@ -65,7 +65,7 @@ public class Timer : ScriptConditionModify {
 			return;
 		}
 		
-		if(CheckTime() && GameState.Instance.state == GameState.State.GAME) {
+		if(CheckTime() && GameState.Instance.state == GameState.State.NEUTRAL) {
 			gameObject.active = false;
 			print("Timer " + gameObject.name + " has expired.");
 			_actionHasBeenActivated = true;

@@ -1,0 +1,45 @@
+// Shared start for the tests: the engine is static, so tests run one at a time, each from a fresh
+// engine with the example's scenes registered and saves kept in a folder of its own.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected GameTest()
+	{
+		Engine.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Scenes.Register();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(Application.persistentDataPath, true);
+	}
+
+	/// <summary>Loads the core scene and runs until the starting location is the current one.</summary>
+	protected static void Start()
+	{
+		Engine.LoadScene(Scenes.Core);
+		Engine.Run(1f);
+	}
+
+	protected static GameState.State State { get { return GameState.Instance.state; } }
+
+	protected static string Texts()
+	{
+		return string.Join("|", Engine.Drawn.Where(d => d.kind == "label").Select(d => d.text));
+	}
+
+	protected static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+}
