@@ -4,7 +4,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public const string Core = "00_core_ep1";
 	public const string Street = "loc_street";

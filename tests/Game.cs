@@ -1,8 +1,10 @@
 // Shared start for the tests: the engine is static, so tests run one at a time, each from a fresh
 // engine with the example's scenes registered and saves kept in a folder of its own.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +12,21 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
+	// The game's static fields as they were before any test ran; each test starts from them.
+	static Dictionary<FieldInfo, object> _statics;
+
 	protected GameTest()
 	{
 		Engine.Reset();
+		if (_statics == null)
+		{
+			_statics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(GameState).Assembly.GetTypes())
+				if (!t.IsGenericTypeDefinition)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) _statics[f] = f.GetValue(null);
+		}
+		foreach (var s in _statics) s.Key.SetValue(null, s.Value);
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Scenes.Register();
