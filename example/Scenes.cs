@@ -14,6 +14,7 @@ public static partial class Scenes
 	{
 		Engine.RegisterScene(Core, BuildCore);
 		Engine.RegisterScene(Street, BuildStreet);
+		RegisterItems();
 	}
 
 	// ---- helpers ----
@@ -156,6 +157,7 @@ public static partial class Scenes
 		{
 			// one font of each family: the families are picked by screen resolution
 			p.headerFonts = p.textFonts = p.smallFonts = new[] { new Font("blank"), new Font("blank"), new Font("blank"), new Font("blank") };
+			DescriptionLayout(p);
 		});
 		Add<ScriptDefaultReplyParams>(stuff);
 		Add<PhoneCallWindowParams>(stuff);
@@ -220,5 +222,6 @@ public static partial class Scenes
 		Option(ask, "option_nothing", nothing, 1);
 		talk.startingFrame = new ScriptDialogBaseRootItem[] { ask };
 		Opens(stranger, talk);
+		Parcel(layer);
 	}
 }
