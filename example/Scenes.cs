@@ -158,13 +158,13 @@ public static partial class Scenes
 			p.headerFonts = p.textFonts = p.smallFonts = new[] { new Font("blank"), new Font("blank"), new Font("blank"), new Font("blank") };
 		});
 		Add<ScriptDefaultReplyParams>(stuff);
-		Add<PhoneCallWindowParams>(stuff);
+		Add<PhoneCallWindowParams>(stuff, w => { w.defaultAvatarArea = new Rect(0.55f, 0.15f, 0.3f, 0.45f); w.defaultButtonArea = new Rect(0.45f, 0.75f, 0.5f, 0.15f); });
 		GameObject phone = Obj("Phone", stuff.transform);
 		GameObject contact = Obj("Contact stranger", phone.transform);
 		var pc = Add<PhoneContact>(contact, c => { c.contactName = "stranger"; c.isKnown = true; });
 		Add<ScriptPhoneItem>(phone, p =>
 		{
-			p.contacts = new[] { pc };
+			FillPhone(p, pc);
 			p.exitArea = new Rect(0.85f, 0.02f, 0.1f, 0.1f);
 			p.contactsArea = new Rect(0.1f, 0.2f, 0.8f, 0.6f);
 		});
@@ -215,6 +215,7 @@ public static partial class Scenes
 		var ask = Add<ScriptDialogFrameSelect>(Obj("Ask", talk.transform));
 		Text(ask.transform, "stranger_ask", "stranger");
 		ScriptDialogFrameReply key = Reply(talk, "AnswerKey", "answer_key", out close);
+		close.phoneContact = 1; close.phoneCall = 0; // then the janitor calls
 		ScriptDialogFrameReply nothing = Reply(talk, "AnswerNothing", "answer_nothing", out close);
 		Option(ask, "option_key", key, 2);
 		Option(ask, "option_nothing", nothing, 1);

@@ -143,9 +143,9 @@ public class PhoneCall : ScriptDialogHolder
 			}
 			else if (_startingFrame >= 0)
 			{
+				PhoneSignalRenderer.Instance.enabled = true;
 				startingFrame[_startingFrame].EnableElement(true);
 				_startingFrame = -1;
-				PhoneSignalRenderer.Instance.enabled = true;
 			}
 		}
 	}

@@ -176,6 +176,9 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view) { return BeginScrollView(position, scroll, view, false, false); }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view, bool alwaysH, bool alwaysV)
 		{
+			// As Unity: the view scrolls no further than its content goes past the position's rect.
+			scroll.x = Mathf.Clamp(scroll.x, 0, Mathf.Max(view.width - position.width, 0));
+			scroll.y = Mathf.Clamp(scroll.y, 0, Mathf.Max(view.height - position.height, 0));
 			_clips.Add(ToScreen(position));
 			_offsets.Add(new Vector2(position.x - scroll.x - view.x, position.y - scroll.y - view.y));
 			return scroll;
