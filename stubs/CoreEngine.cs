@@ -105,8 +105,8 @@ namespace UnityEngine
 			Camera cam = Camera.main;
 			if (cam != null)
 			{
-				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPreRender");
-				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPostRender");
+				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c)._started && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPreRender");
+				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c)._started && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPostRender");
 			}
 			GuiPass();
 			_click = null;
