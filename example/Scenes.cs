@@ -9,11 +9,12 @@ public static partial class Scenes
 	public const string Core = "00_core_ep1";
 	public const string Street = "loc_street";
 
-	/// <summary>Registers the core scene and the location with the engine.</summary>
+	/// <summary>Registers the core scene, the location and the title scene with the engine.</summary>
 	public static void Register()
 	{
 		Engine.RegisterScene(Core, BuildCore);
 		Engine.RegisterScene(Street, BuildStreet);
+		Engine.RegisterScene(Title, BuildTitle);
 	}
 
 	// ---- helpers ----
@@ -131,7 +132,7 @@ public static partial class Scenes
 		{
 			v.count = 3;
 			v.variables = new[] { "Stage_number", "door_known", "gold" };
-			v.values = new int[3];
+			v.values = new[] { 1, 0, 0 };
 			v.characterCount = 1;
 			v.characterNames = new[] { "stranger" };
 			v.reputation = new int[1];

@@ -570,7 +570,7 @@ public class InGameMenu : MonoBehaviour {
 		}
 		else
 		{
-			outputString = _slotText+" "+slotNumber.ToString();
+			outputString = _slotText+" "+(slotNumber+1).ToString();
 		}
 
 		return outputString;
