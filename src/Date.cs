@@ -205,7 +205,7 @@ public class Date {
 													(	(day == d.day		|| day == 0			|| d.day == 0)		&&
 														(	(hour > d.hour)													||
 															(	(hour == d.hour)											&&
-																(minute > d.minute)
+																(minute >= d.minute)
 															)
 														)
 													)

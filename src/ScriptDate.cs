@@ -49,7 +49,7 @@ public class ScriptDate : MonoBehaviour {
 		
 		if(buf.IsGreaterOrEqual(_timer))
 		{
-			buf = _timer;
+			buf.Copy(_timer);
 		}
 		
 		_timer.Sub(buf);
@@ -106,8 +106,7 @@ public class ScriptDate : MonoBehaviour {
 		}
 		else
 		{
-			buf.Copy(d);
-			buf.Sub(_timer);
+			buf.Copy(_timer);
 			date.Add(buf);
 			_timer.Sub(_timer);
 			_timerMins = 0;

@@ -26,9 +26,9 @@ public class ScriptItemCheck : ScriptConditionCheck
 	
 	public override bool Check()
 	{
-		// Ids outside 1 to the list length minus 1, or a missing inventory, make the check fail in
+		// Ids outside 0 to the list length minus 1, or a missing inventory, make the check fail in
 		// both modes.
-		if(item >= Items.Instance.itemList.Length || item <= 0)
+		if(item >= Items.Instance.itemList.Length || item < 0)
 		{
 			return false;
 		}

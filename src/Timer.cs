@@ -54,6 +54,10 @@ public class Timer : ScriptConditionModify {
 	}
 
 	private void Update() {
+		// It fires once; what its action opened may keep this object active afterwards, as a parent.
+		if(_actionHasBeenActivated) {
+			return;
+		}
 		if(action == null || action.Length == 0) {
 			gameObject.active = false;
 			return;

@@ -76,7 +76,17 @@ namespace UnityEngine
 			_pos = 0;
 		}
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
+		// As Unity: a "One shot audio" object plays the clip there and is destroyed when the clip ends.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1)
+		{
+			var go = new GameObject("One shot audio");
+			go.transform.position = position;
+			var source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.volume = volume;
+			source.Play();
+			Object.Destroy(go, clip.length);
+		}
 	}
 
 	public class AudioListener : Behaviour

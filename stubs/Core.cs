@@ -32,7 +32,11 @@ namespace UnityEngine
 			obj._pendingDestroy = true;
 			Engine._toDestroy.Add(obj);
 		}
-		public static void Destroy(Object obj, float t) { Destroy(obj); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (t > 0) Engine._destroyAt.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			else Destroy(obj);
+		}
 		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static Object[] FindObjectsOfType(Type type)

@@ -21,6 +21,7 @@ namespace UnityEngine
 
 		internal static List<GameObject> _objects = new List<GameObject>();
 		internal static List<Object> _toDestroy = new List<Object>();
+		internal static List<KeyValuePair<Object, float>> _destroyAt = new List<KeyValuePair<Object, float>>();
 		internal static List<Coroutine> _coroutines = new List<Coroutine>();
 		internal static List<MonoBehaviour> _pendingStart = new List<MonoBehaviour>();
 		internal static List<AsyncOperation> _asyncOps = new List<AsyncOperation>();
@@ -109,6 +110,7 @@ namespace UnityEngine
 			GuiPass();
 			_click = null;
 			StepCoroutines(true);
+			foreach (var d in _destroyAt.ToArray()) if (Time.time >= d.Value - 0.0001f) { _destroyAt.Remove(d); Object.Destroy(d.Key); }
 			DestroyPending();
 			foreach (var op in _asyncOps.ToArray()) op.Step();
 			if (_pendingLevel != null)
@@ -369,7 +371,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in _objects) { go._destroyed = true; foreach (var c in go._components) c._destroyed = true; }
-			_objects.Clear(); _toDestroy.Clear(); _coroutines.Clear(); _pendingStart.Clear(); _asyncOps.Clear();
+			_objects.Clear(); _toDestroy.Clear(); _destroyAt.Clear(); _coroutines.Clear(); _pendingStart.Clear(); _asyncOps.Clear();
 			_scenes.Clear(); _pendingLevel = null; _click = null; _touchBegin = _touchMove = null; _touchEnd = false;
 			_suspend = 0; Drawn = new List<DrawItem>(); Errors.Clear(); HasQuit = false;
 			Time.time = 0; Time.frameCount = 0;
