@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -165,8 +166,7 @@ namespace UnityEngine
 			GUI._clickPending = _click;
 			Event.current = new Event { type = EventType.Repaint, mousePosition = _click ?? new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) };
 			var list = Behaviours().FindAll(b => b._started && b.isActiveAndEnabled && Find(b.GetType(), "OnGUI") != null);
-			list.Sort((a, b) => a._guiDepth.CompareTo(b._guiDepth));
-			foreach (var b in list)
+			foreach (var b in list.OrderBy(b => b._guiDepth).ToList())
 			{
 				if (b._destroyed || !b.isActiveAndEnabled) continue;
 				GUI.BeginCall();
