@@ -2,9 +2,10 @@
  * A location's background. It sits on the child of the location's LocationParams root, tagged
  * "Background", with a BoxCollider the size of the background; its ScriptLayer children hold the
  * location's ScriptInteractiveObjects. Switched on, it becomes the current location: it places the
- * camera, shows its layers and the objects whose conditions pass, gives the interface back unless
- * it disables it, hands SoundManager its ambients and music, and has LevelLoader preload the
- * locations it lists. A click on the background goes to the interactive object under the mouse.
+ * camera (outside a cutscene), shows its layers and the objects whose conditions pass, gives the
+ * interface back unless it disables it, hands SoundManager its ambients and music, and has
+ * LevelLoader preload the locations it lists. A click on the background goes to the interactive
+ * object under the mouse.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -90,7 +91,11 @@ public class ScriptSceneController : Switchable
 
 		ObjectActivationUtils.SetActive(gameObject, true);
 		GameState.SetCurBG(this);
-		PlaceCamera();
+		// A LocationFadeIn switches its location on in a cutscene and moves the camera itself.
+		if (GameState.Instance.state != GameState.State.CUTSCENE)
+		{
+			PlaceCamera();
+		}
 
 		EnableLayers(true);
 		for (int i = 0; i < _interactives.Count; ++i)

@@ -85,7 +85,7 @@ public abstract class Switchable : MonoBehaviour, ISwitchable
 
 	bool HostsActiveChildren()
 	{
-		_children.RemoveAll(c => c == null || !c.activeSelf);
+		_children.RemoveAll(c => c == null || !c.activeSelf || c.transform.parent != transform);
 		return _children.Count > 0;
 	}
 

@@ -48,7 +48,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and builds the named scene now, as Unity does at start.</summary>
 		public static void LoadScene(string name)
 		{
-			foreach (var go in _objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			foreach (var go in _objects.ToArray()) if (!go._destroyed && go.transform.parent == null) DestroyNow(go);
 			_pendingStart.Clear();
 			Application.loadedLevelName = name;
 			Build(name);
