@@ -5,7 +5,6 @@ using UnityEngine;
 public static partial class Scenes
 {
 	public const string Title = "core";
-	public const string Yard = "loc_yard";
 
 	/// <summary>The title scene: the game's main menu is not among these scripts, so it holds nothing.</summary>
 	public static void BuildTitle() { }
@@ -27,11 +26,11 @@ public static partial class Scenes
 			Add<BreakPhone>(Obj("Break phone", next.transform));
 			gate.actions = new ScriptNextBase[] { next };
 		});
-		Engine.RegisterScene(Yard, BuildYard);
+		Engine.RegisterScene(Yard, BuildCheckpointYard);
 	}
 
 	/// <summary>The yard, east of the street: a second spawn point off its centre and a bench that saves a checkpoint.</summary>
-	public static void BuildYard()
+	public static void BuildCheckpointYard()
 	{
 		ScriptSceneController bg = Location(Yard, 20);
 		bg.spawnPoints = new[] { bg.spawnPoints[0], Obj("Spawn east", bg.transform, null, new Vector3(3, 1, 0)).transform };
