@@ -106,7 +106,7 @@ public class ScriptNextDialogFrame : ScriptNextBase
         int retVal = 0;
         if( nextFrame == null && nextDialog == null && effect == null && phoneCall == -1 && phoneContact == -1 &&
             location == string.Empty && itemToShow == null && cutscene == null && !loadCheckpoint 
-            && !HasMovie() && !mainMenu && nextEpisode == 0 )
+            && !HasMovie() && !mainMenu && !quit && nextEpisode == 0 )
         {
             ConditionsSet(); 
             EnableElement( false );
@@ -378,6 +378,7 @@ public class ScriptNextDialogFrame : ScriptNextBase
 
         EnableElement(false);
 
+        SaveManager.needEpIntro = true;
         SaveManager.Load( 1 );
 
         _loadNextEp = false;

@@ -572,6 +572,7 @@ public class SoundManager : MonoBehaviour {
 			}
 			else {
 				_mainDelta = (maxVolume * _mainVolume - _mainMusic.volume) / fadeTime;
+				_fadeMain = false;
 			}
 		}
 	}
@@ -640,6 +641,7 @@ public class SoundManager : MonoBehaviour {
 		}
 		_mainAmbient = _newAmbient;
 		_newAmbient = null;
+		_ambientFade = false;
 	}
 
 	public void PlayPhoneAmbient() {

@@ -76,7 +76,18 @@ namespace UnityEngine
 			_pos = 0;
 		}
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
+		// As Unity: a new object "One shot audio" at the point plays the clip and is destroyed when the clip has played.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1)
+		{
+			var go = new GameObject("One shot audio");
+			go.transform.position = position;
+			var source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.spatialBlend = 1;
+			source.volume = volume;
+			source.Play();
+			Destroy(go, clip.length);
+		}
 	}
 
 	public class AudioListener : Behaviour

@@ -32,7 +32,11 @@ namespace UnityEngine
 			obj._pendingDestroy = true;
 			Engine._toDestroy.Add(obj);
 		}
-		public static void Destroy(Object obj, float t) { Destroy(obj); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (t <= 0) Destroy(obj);
+			else if (!IsNull(obj)) Engine._timedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+		}
 		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static Object[] FindObjectsOfType(Type type)

@@ -21,6 +21,7 @@ namespace UnityEngine
 
 		internal static List<GameObject> _objects = new List<GameObject>();
 		internal static List<Object> _toDestroy = new List<Object>();
+		internal static List<KeyValuePair<Object, float>> _timedDestroy = new List<KeyValuePair<Object, float>>();
 		internal static List<Coroutine> _coroutines = new List<Coroutine>();
 		internal static List<MonoBehaviour> _pendingStart = new List<MonoBehaviour>();
 		internal static List<AsyncOperation> _asyncOps = new List<AsyncOperation>();
@@ -48,7 +49,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and builds the named scene now, as Unity does at start.</summary>
 		public static void LoadScene(string name)
 		{
-			foreach (var go in _objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+			foreach (var go in _objects.ToArray()) if (!go._destroyed && go.transform.parent == null) DestroyNow(go);
 			_pendingStart.Clear();
 			Application.loadedLevelName = name;
 			Build(name);
@@ -103,12 +104,14 @@ namespace UnityEngine
 			Camera cam = Camera.main;
 			if (cam != null)
 			{
-				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed) Call(c, "OnPreRender");
-				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed) Call(c, "OnPostRender");
+				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPreRender");
+				foreach (var c in cam._go._components.ToArray()) if (c is MonoBehaviour && !c._destroyed && ((MonoBehaviour)c).isActiveAndEnabled) Call(c, "OnPostRender");
 			}
 			GuiPass();
 			_click = null;
 			StepCoroutines(true);
+			foreach (var d in _timedDestroy.ToArray())
+				if (Time.time >= d.Value - 0.0001f) { _timedDestroy.Remove(d); Object.Destroy(d.Key); }
 			DestroyPending();
 			foreach (var op in _asyncOps.ToArray()) op.Step();
 			if (_pendingLevel != null)
@@ -369,7 +372,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in _objects) { go._destroyed = true; foreach (var c in go._components) c._destroyed = true; }
-			_objects.Clear(); _toDestroy.Clear(); _coroutines.Clear(); _pendingStart.Clear(); _asyncOps.Clear();
+			_objects.Clear(); _toDestroy.Clear(); _timedDestroy.Clear(); _coroutines.Clear(); _pendingStart.Clear(); _asyncOps.Clear();
 			_scenes.Clear(); _pendingLevel = null; _click = null; _touchBegin = _touchMove = null; _touchEnd = false;
 			_suspend = 0; Drawn = new List<DrawItem>(); Errors.Clear(); HasQuit = false;
 			Time.time = 0; Time.frameCount = 0;
