@@ -46,6 +46,7 @@ public class Delay : SpecialEffect
         base.Apply();
 
         _startTime = Time.time;
+        _finished = false;
 
         if(!random)
         {

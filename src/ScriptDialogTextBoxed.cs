@@ -107,10 +107,18 @@ public class ScriptDialogTextBoxed : ScriptDialogBaseChildTextItem
 			if(TextFlusher != null)
 			{
 				TextFlusher.Start();
+				_startedEndEffects = false;
 				StartEffects(TextEffect.StartType.START);
 			}
 			else 
 				EnableElement(false);
+		}
+		else if(!bEnable && textEffects != null)
+		{
+			// its effects go off with it, or they would keep it on as a phantom
+			for(int i = 0; i < textEffects.Length; i++)
+				if(textEffects[i] != null)
+					textEffects[i].EnableElement(false);
 		}
 
 		return true;

@@ -16,7 +16,7 @@ public class ScriptVibrate : SpecialEffect
 	
 	private void Update()
 	{
-		if ((Time.time - _startTime) < time)
+		if ((Time.time - _startTime) < time || !_flag)
 		{
 			if (_flag)
 			{

@@ -16,6 +16,7 @@ namespace UnityEngine
 			public string kind, text;
 			public Rect rect;
 			public Texture texture;
+			public Color color;
 			public override string ToString() { return kind + " " + (text ?? (texture != null ? texture.name : "")) + " " + rect; }
 		}
 

@@ -132,7 +132,7 @@ namespace UnityEngine
 
 		static void Record(string kind, Rect r, string text, Texture tex)
 		{
-			Engine.Drawn.Add(new Engine.DrawItem { kind = kind, rect = ToScreen(r), text = text, texture = tex });
+			Engine.Drawn.Add(new Engine.DrawItem { kind = kind, rect = ToScreen(r), text = text, texture = tex, color = color });
 		}
 
 		public static void Label(Rect r, string text) { Record("label", r, text, null); }
