@@ -29,7 +29,7 @@ public static partial class Scenes
 	/// <summary>On the street: each click on the parcel gives one more key.</summary>
 	public static void Parcel(ScriptLayer layer)
 	{
-		ScriptInteractiveObject parcel = Interactive(layer, "Parcel", new Vector3(0, 3, -1));
+		ScriptInteractiveObject parcel = Interactive(layer, "Parcel", new Vector3(-6, 3, -1));
 		parcel.GetComponent<BoxCollider>().size = new Vector3(2, 2, 0.1f);
 		ScriptNextDialogFrame give = Next(parcel.transform, "Give key");
 		give.effect = Add<ScriptItemAdd>(give.gameObject, a => a.item = 0);

@@ -6,7 +6,7 @@ public class InventoryTests : GameTest
 {
 	// Screen points of the example: the street's parcel (a key a click), the inventory button (its exit
 	// too), the grid's cells, the description's Pick Up and Inspect.
-	static void ClickParcel() { Engine.Click(512, 154); Engine.Run(0.5f); }
+	static void ClickParcel() { Engine.Click(51, 154); Engine.Run(0.5f); }
 	static void ClickInventory() { Engine.Click(980, 30); Engine.Run(0.5f); }
 	static void ClickCell(int n) { Engine.Click(140 + n * 160, 140); Engine.Run(1f); }
 	static void ClickPickUp() { Engine.Click(700, 420); Engine.Run(1f); }
