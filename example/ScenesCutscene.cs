@@ -46,18 +46,6 @@ public static partial class Scenes
 		return Add<FadeInOut>(Obj(name, parent), f => { f.zatemnenie = darken; f.time = time; f.actions = actions; });
 	}
 
-	/// <summary>A check that the variable equals value, as a child of the element it guards.</summary>
-	public static void Is(Component element, string variable, int value)
-	{
-		Add<ScriptConditionCheckVariableDigit>(Obj(variable + "==" + value, element.transform), c => { c.VariableToCheck = variable; c.VariableComparedTo = value; });
-	}
-
-	/// <summary>Sets the variable when the element ends (a child modifier of it).</summary>
-	public static void Sets(Component element, string variable, int value)
-	{
-		Add<ScriptConditionSet>(Obj(variable + "=" + value, element.transform), s => { s.Variable = variable; s.Value = value; });
-	}
-
 	/// <summary>An event of the cutscene: its modifiers applied and its actions enabled when it starts.</summary>
 	public static CutsceneEvent Event(Cutscene cs, string name, ScriptConditionModify[] modifiers, params ScriptCondtionalEntityBase[] actions)
 	{
@@ -95,11 +83,11 @@ public static partial class Scenes
 		{
 			var opt = Add<ScriptDialogPlayerChoose>(Obj(way, choice.transform), o => { o.Text = way; o.priority = way.Length; });
 			opt.nexts = new ScriptNextBase[] { Next(opt.transform) };
-			if (way == "The door") Sets(opt, "door_known", 1);
+			if (way == "The door") SetVar(opt.transform, "door_known", 1);
 		}
 		Event(cs, "Ask", null, choice);
 		ScriptNextDialogFrame toDoor = Next(cs.transform, "ToDoor", n => n.nextDialog = GameObject.Find("DoorDialog").GetComponent<ScriptDialogHolder>());
-		Is(toDoor, "door_known", 1);
+		IfVar(toDoor.transform, "door_known", ScriptConditionCheckVariableDigit.CheckType.ValueEqual, 1);
 		cs.actions = new[] { toDoor, Next(cs.transform, "ToStranger", n => n.nextDialog = GameObject.Find("StrangerDialog").GetComponent<ScriptDialogHolder>()) };
 		projector.actions = new ScriptNextBase[] { Next(projector.transform, "Run", n => n.cutscene = cs) };
 		return cs;
@@ -166,7 +154,7 @@ public static partial class Scenes
 			var rain = new OverlayItem { check = Add<ScriptConditionCheckVariableDigit>(Obj("gold==1", o.transform), c => { c.VariableToCheck = "gold"; c.VariableComparedTo = 1; }), image = new Texture2D(100, 100) { name = "rain" } };
 			o.ovr = new OverlayParams { overlayItems = new[] { rain, new OverlayItem { image = new Texture2D(200, 100) { name = "night" } } } };
 		});
-		Sets(line.Find("Next"), "gold", 1);
+		SetVar(line.Find("Next"), "gold", 1);
 		Add<SetOverlay>(Obj("NoOverlay", GameObject.Find("Ask").transform));
 	}
 }

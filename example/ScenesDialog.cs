@@ -27,12 +27,6 @@ public static partial class Scenes
 		return frame;
 	}
 
-	/// <summary>Sets a game variable when its frame opens (START) or is left (END).</summary>
-	public static ScriptConditionSet SetVar(Transform parent, string variable, int value, TextEffect.StartType when, bool relative = false)
-	{
-		return Add<ScriptConditionSet>(Obj("Set " + variable, parent), s => { s.Variable = variable; s.Value = value; s.startType = when; s.Relative = relative; s.silent = true; });
-	}
-
 	public static void BuildDialogs()
 	{
 		ScriptSceneController bg = Location(Dialogs);
@@ -47,12 +41,12 @@ public static partial class Scenes
 		guard.customXMLName = "guard";
 		guard.singleTime = true;
 		ScriptDialogFrameReply hello = Say(guard, "Hello", "guard_hello", "guard", out next);
-		SetVar(hello.transform, "door_known", 1, TextEffect.StartType.START);
-		SetVar(hello.transform, "gold", 5, TextEffect.StartType.END, true);
+		SetVar(hello.transform, "door_known", 1, false, s => { s.startType = TextEffect.StartType.START; s.silent = true; });
+		SetVar(hello.transform, "gold", 5, true, s => { s.startType = TextEffect.StartType.END; s.silent = true; });
 		ScriptDialogFrameReply warn = Say(guard, "Warn", "guard_warn", "guard", out close);
 		next.nextFrame = warn;
 		close.nextDialog = orders;
-		close.effect = SetVar(bg.transform, "Stage_number", 2, TextEffect.StartType.END);
+		close.effect = SetVar(bg.transform, "Stage_number", 2, false, s => { s.startType = TextEffect.StartType.END; s.silent = true; });
 		guard.startingFrame = new ScriptDialogBaseRootItem[] { hello };
 		Opens(Interactive(layer, "Guard", new Vector3(-5, 0, -1)), guard);
 

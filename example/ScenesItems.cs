@@ -80,17 +80,12 @@ public static partial class Scenes
 		return step;
 	}
 
-	static T Check<T>(Transform parent, string name, System.Action<T> init) where T : ScriptConditionCheck
-	{
-		return Add<T>(Obj(name, parent), init);
-	}
-
 	/// <summary>The key: its Pick Up takes the photo from its tag while the photo is not held.</summary>
 	public static void BuildKey()
 	{
 		ScriptInventoryObject key = Item(KeyItem, 0, "key");
 		var take = Add<ScriptItemAdd>(Obj("Take photo", key.transform.parent), a => a.item = 1);
-		Check<ScriptItemCheck>(take.transform, "No photo", c => { c.item = 1; c.quantity = 1; c.HowToCheck = ScriptItemCheck.CheckType.DontHaveItem; });
+		Gate<ScriptItemCheck>(take.transform, c => { c.item = 1; c.quantity = 1; c.HowToCheck = ScriptItemCheck.CheckType.DontHaveItem; });
 		key.actionOnPickup = take;
 	}
 
@@ -103,7 +98,7 @@ public static partial class Scenes
 
 		ItemCloseUp back = CloseUp(root, "PhotoBack", "photo_back");
 		back.plotCloseUp = true;
-		back.plotConditions = new ScriptConditionCheck[] { Check<ScriptConditionCheckVariableDigit>(back.transform, "Coin taken", c =>
+		back.plotConditions = new ScriptConditionCheck[] { Gate<ScriptConditionCheckVariableDigit>(back.transform, c =>
 		{
 			c.VariableToCheck = "gold"; c.VariableComparedTo = 1; c.VariableCompareType = ScriptConditionCheckVariableDigit.CheckType.ValueGreaterOrEqual;
 		}) };
@@ -119,7 +114,7 @@ public static partial class Scenes
 		corner.actions = new ScriptNextBase[] { Next(corner.transform, "Turn over", n => n.itemToShow = back) };
 		// Leaving: the next stage once the janitor is known, else the first.
 		ScriptNextDialogFrame known = Effect<ScriptConditionSet>(front.transform, "Stage 2", s => { s.Variable = "Stage_number"; s.Value = 2; });
-		Check<ScriptConditionCheckVariableDigit>(known.transform, "Janitor known", c => { c.VariableToCheck = "door_known"; c.VariableComparedTo = 1; });
+		Gate<ScriptConditionCheckVariableDigit>(known.transform, c => { c.VariableToCheck = "door_known"; c.VariableComparedTo = 1; });
 		front.actionsOnExit = new[] { known, Effect<ScriptConditionSet>(front.transform, "Stage 1", s => { s.Variable = "Stage_number"; s.Value = 1; }) };
 	}
 }

@@ -32,12 +32,6 @@ public static partial class Scenes
 		bg.spawnPoints[bg.spawnPoints.Length - 1] = Obj("Spawn", bg.transform, null, pos).transform;
 	}
 
-	/// <summary>A check on a GameVariables value under parent.</summary>
-	public static ScriptConditionCheckVariableDigit Check(Transform parent, string variable, ScriptConditionCheckVariableDigit.CheckType type, int value)
-	{
-		return Add<ScriptConditionCheckVariableDigit>(Obj("Check " + variable, parent), c => { c.VariableToCheck = variable; c.VariableCompareType = type; c.VariableComparedTo = value; });
-	}
-
 	/// <summary>A step that sets a variable, for an interactive object's actions.</summary>
 	public static ScriptNextDialogFrame Sets(Transform parent, string variable, int value)
 	{
@@ -54,7 +48,7 @@ public static partial class Scenes
 	{
 		YardBuilds++;
 		ScriptSceneController bg = Location(Yard, 40);
-		ScriptConditionCheck rich = Check(bg.transform.parent, "gold", ScriptConditionCheckVariableDigit.CheckType.ValueGreaterOrEqual, 1);
+		ScriptConditionCheck rich = IfVar(bg.transform.parent, "gold", ScriptConditionCheckVariableDigit.CheckType.ValueGreaterOrEqual, 1);
 		bg.locationsToPreload = Preload(new LocationToPreload { locationName = Shop, condition = rich }, new LocationToPreload { locationName = Street, condition = rich });
 		ScriptLayer layer = Layer(bg);
 
@@ -112,13 +106,13 @@ public static partial class Scenes
 
 		// The chest is there only with gold; its lid and its animation follow door_known.
 		ScriptInteractiveObject chest = Interactive(layer, "Chest", new Vector3(-4.5f, -3, -1));
-		Check(chest.transform, "gold", ScriptConditionCheckVariableDigit.CheckType.ValueGreaterOrEqual, 1);
+		IfVar(chest.transform, "gold", ScriptConditionCheckVariableDigit.CheckType.ValueGreaterOrEqual, 1);
 		chest.actions = new ScriptNextBase[] { Sets(chest.transform, "door_known", 7) };
 		var shut = Add<ItemImage>(Obj("Shut", chest.transform));
-		Check(shut.transform, "door_known", ScriptConditionCheckVariableDigit.CheckType.ValueEqual, 0);
+		IfVar(shut.transform, "door_known", ScriptConditionCheckVariableDigit.CheckType.ValueEqual, 0);
 		chest.objImage = new[] { shut, Add<ItemImage>(Obj("Open", chest.transform)) };
 		var glow = Add<AnimationPlayer>(Obj("Glow", chest.transform), a => a.animations = Frames(chest.transform));
-		Check(glow.transform, "door_known", ScriptConditionCheckVariableDigit.CheckType.ValueEqual, 0);
+		IfVar(glow.transform, "door_known", ScriptConditionCheckVariableDigit.CheckType.ValueEqual, 0);
 		chest.animations = new[] { glow, Add<AnimationPlayer>(Obj("Dust", chest.transform), a => a.animations = Frames(chest.transform)) };
 
 		// The clerk hides while his dialog runs.

@@ -11,19 +11,6 @@ public class ClockTests : GameTest
 	static string Now { get { return Clock.date.ToString(); } }
 	static string Left { get { return Clock.GetRemainingTime().ToString(); } }
 
-	// Reads the line of the dialog now opening and closes it; returns what the line showed.
-	static string Read()
-	{
-		Engine.Run(1f);
-		Engine.Click(500, 600);
-		Engine.Frame();
-		string seen = Texts();
-		Engine.Run(0.5f);
-		Engine.Click(500, 600);
-		Engine.Run(2f);
-		return seen;
-	}
-
 	// Clicks an object, picks an option of its question and waits for the dialog to close; returns what the question offered.
 	static string Pick(float x, string option)
 	{

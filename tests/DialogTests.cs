@@ -9,8 +9,6 @@ public class DialogTests : GameTest
 {
 	public DialogTests() { Scenes.RegisterDialogs(); }
 
-	static int Var(string name) { return GameVariables.Instance.values[Array.IndexOf(GameVariables.Instance.variables, name)]; }
-
 	static string ActiveFrame { get { return GameState.GetActiveDialogFrame() ? GameState.GetActiveDialogFrame().name : null; } }
 
 	/// <summary>A click that finishes the typing; returns what is shown then.</summary>

@@ -52,6 +52,24 @@ public abstract class GameTest : IDisposable
 		return string.Join("|", Engine.Drawn.Where(d => d.kind == "label").Select(d => d.text));
 	}
 
+	protected static int Var(string name)
+	{
+		return GameVariables.Instance.values[Array.IndexOf(GameVariables.Instance.variables, name)];
+	}
+
+	/// <summary>Shows the line of the frame now opening in full, then clicks on; returns what it showed.</summary>
+	protected static string Read()
+	{
+		Engine.Run(1f);
+		Engine.Click(500, 600);
+		Engine.Frame();
+		string seen = Texts();
+		Engine.Run(0.5f);
+		Engine.Click(500, 600);
+		Engine.Run(2f);
+		return seen;
+	}
+
 	protected static T Find<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();

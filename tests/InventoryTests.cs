@@ -17,11 +17,6 @@ public class InventoryTests : GameTest
 		return Engine.Drawn.Where(d => d.kind == "button" && d.rect.width == d.rect.height && d.rect.width > 70).ElementAt(n);
 	}
 
-	static int Var(string name)
-	{
-		return GameVariables.Instance.values[System.Array.IndexOf(GameVariables.Instance.variables, name)];
-	}
-
 	/// <summary>From the start: a key from the parcel, the photo from its tag, the photo's description.</summary>
 	static void OpenPhoto()
 	{

@@ -12,22 +12,7 @@ public class VariableTests : GameTest
 		Engine.RegisterScene(Scenes.Street, Scenes.BuildStreetVariables);
 	}
 
-	static int Var(string name) { var v = GameVariables.Instance; return v.values[System.Array.IndexOf(v.variables, name)]; }
-
 	static string[] Sounds() { return Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray(); }
-
-	// Shows the line of the frame now opening in full, then clicks on; returns what it showed.
-	static string Read()
-	{
-		Engine.Run(1f);
-		Engine.Click(500, 600);
-		Engine.Frame();
-		string seen = Texts();
-		Engine.Run(0.5f);
-		Engine.Click(500, 600);
-		Engine.Run(2f);
-		return seen;
-	}
 
 	// Clicks the well and reads the given number of frames of its dialog.
 	static string Well(int frames)
