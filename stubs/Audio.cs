@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float length { get; private set; }
 		public int frequency { get; private set; }
-		public int samples { get { return (int)(length * frequency); } }
 
 		public AudioClip(string name, float length, int frequency = 44100)
 		{
@@ -15,7 +14,6 @@ namespace UnityEngine
 			this.length = length;
 			this.frequency = frequency;
 		}
-		public static AudioClip Create(string name, float length) { return new AudioClip(name, length); }
 	}
 
 	public class AudioSource : Behaviour

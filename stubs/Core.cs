@@ -24,7 +24,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object && this == (Object)o || o == null && IsNull(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
 
 		public static void Destroy(Object obj)
 		{
@@ -37,7 +36,6 @@ namespace UnityEngine
 			if (t <= 0) Destroy(obj);
 			else if (!IsNull(obj)) Engine._timedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -49,11 +47,6 @@ namespace UnityEngine
 				foreach (var c in go._components) if (type.IsInstanceOfType(c)) list.Add(c);
 			}
 			return list.ToArray();
-		}
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			var all = FindObjectsOfType(typeof(T));
-			return all.Length > 0 ? (T)all[0] : null;
 		}
 	}
 
@@ -146,10 +139,6 @@ namespace UnityEngine
 			foreach (var go in Engine._objects) if (!go._destroyed && go.activeInHierarchy && go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine._objects.FindAll(go => !go._destroyed && go.activeInHierarchy && go.tag == tag).ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -194,7 +183,6 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
 		}
-		public void StopAllCoroutines() { Engine._coroutines.RemoveAll(c => { if (c._owner == this) c._done = true; return c._owner == this; }); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -205,7 +193,6 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
 		public Quaternion rotation = Quaternion.identity;
-		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent
 		{
@@ -224,7 +211,6 @@ namespace UnityEngine
 				Engine.HierarchyChanged(_go, was);
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public Vector3 lossyScale
@@ -266,5 +252,4 @@ namespace UnityEngine
 	public sealed class ExecuteInEditMode : Attribute { }
 	public sealed class HideInInspector : Attribute { }
 	public sealed class SerializeField : Attribute { }
-	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
 }

@@ -410,7 +410,6 @@ namespace UnityEngine
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
 		public int priority;
-		public bool allowSceneActivation = true;
 
 		internal AsyncOperation(string scene)
 		{
@@ -454,7 +453,6 @@ namespace UnityEngine
 		public static float time;
 		public static float deltaTime = 1f / 30f;
 		public static int frameCount;
-		public static float realtimeSinceStartup { get { return time; } }
 	}
 
 	public static class Debug

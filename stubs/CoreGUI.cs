@@ -69,13 +69,6 @@ namespace UnityEngine
 			float cw = fontSize > 0 ? fontSize * 0.6f : 8f;
 			return new Vector2(longest * cw + padding.horizontal, lines * lineHeight + padding.vertical);
 		}
-		public float CalcHeight(GUIContent content, float width)
-		{
-			Vector2 size = CalcSize(content);
-			float inner = width - padding.horizontal;
-			int rows = wordWrap && inner > 0 ? Mathf.Max(1, Mathf.CeilToInt((size.x - padding.horizontal) / inner)) : 1;
-			return rows * size.y - (rows - 1) * padding.vertical;
-		}
 	}
 
 	public class GUISkin : Object

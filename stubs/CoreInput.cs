@@ -56,7 +56,6 @@ namespace UnityEngine
 		public static Touch[] touches { get { return _touch.HasValue ? new[] { _touch.Value } : new Touch[0]; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetButton(string name) { return name == "Fire1" && (_clicked || _touch.HasValue); }
-		public static bool GetMouseButton(int button) { return button == 0 && _clicked; }
 	}
 
 	public static class Screen

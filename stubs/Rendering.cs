@@ -19,13 +19,6 @@ namespace UnityEngine
 			if (_pixels == null) _pixels = new Color[_width * _height];
 			_pixels[y * _width + x] = c;
 		}
-		public Color GetPixel(int x, int y)
-		{
-			if (_pixels == null || _width == 0 || _height == 0) return Color.clear;
-			x = Mathf.Clamp(x, 0, _width - 1);
-			y = Mathf.Clamp(y, 0, _height - 1);
-			return _pixels[y * _width + x];
-		}
 		public void Apply() { }
 	}
 
@@ -68,7 +61,6 @@ namespace UnityEngine
 
 		public Vector3[] vertices { get { return (Vector3[])_vertices.Clone(); } set { _vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
 		public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = value == null ? new int[0] : (int[])value.Clone(); RecalculateBounds(); } }
-		public int vertexCount { get { return _vertices.Length; } }
 
 		public void RecalculateBounds()
 		{
