@@ -20,6 +20,16 @@ public static partial class Scenes
 
 	// ---- helpers ----
 
+	/// <summary>Registers the location with extra objects that build adds to its background.</summary>
+	public static void RegisterStreetWith(Action<ScriptSceneController> build)
+	{
+		Engine.RegisterScene(Street, () =>
+		{
+			BuildStreet();
+			build(GameObject.Find(Street).GetComponentInChildren<ScriptSceneController>());
+		});
+	}
+
 	/// <summary>A new object under parent; a scene's objects get Awake once its builder returns.</summary>
 	public static GameObject Obj(string name, Transform parent = null, string tag = null, Vector3 pos = default(Vector3))
 	{

@@ -14,10 +14,8 @@ public static partial class Scenes
 	/// - Bomb (x -6): options start a 45-minute death timer, pause it, run it again, stop it (offered
 	///   only while at least half an hour is left) or wait for it to run out.
 	/// </summary>
-	public static void BuildStreetClock()
+	public static void BuildStreetClock(ScriptSceneController bg)
 	{
-		BuildStreet();
-		ScriptSceneController bg = GameObject.Find(Street).GetComponentInChildren<ScriptSceneController>();
 		ScriptLayer layer = bg.GetComponentInChildren<ScriptLayer>();
 
 		ScriptDialogHolder clockDlg = Dialog(bg.transform, "ClockDialog");

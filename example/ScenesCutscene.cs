@@ -5,16 +5,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>Registers the location with extra objects that build adds to its background.</summary>
-	public static void RegisterStreetWith(Action<ScriptSceneController> build)
-	{
-		Engine.RegisterScene(Street, () =>
-		{
-			BuildStreet();
-			build(GameObject.Find(Street).GetComponentInChildren<ScriptSceneController>());
-		});
-	}
-
 	/// <summary>An animation of n blank frames (named name0, name1...) of the given size.</summary>
 	public static FramedAnimation Frames(Transform parent, string name, int n, float fps, int size = 64)
 	{

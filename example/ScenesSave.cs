@@ -12,10 +12,9 @@ public static partial class Scenes
 	/// <summary>Registers the street with the gate, and the yard.</summary>
 	public static void RegisterSave()
 	{
-		Engine.RegisterScene(Street, () =>
+		RegisterStreetWith(bg =>
 		{
-			BuildStreet();
-			ScriptLayer layer = GameObject.Find("Stranger").transform.parent.GetComponent<ScriptLayer>();
+			ScriptLayer layer = bg.GetComponentInChildren<ScriptLayer>();
 			ScriptInteractiveObject gate = Interactive(layer, "Gate", new Vector3(0, -3, -1));
 			ScriptNextDialogFrame next = Next(gate.transform, "To yard", n => { n.location = Yard; n.spawnPoint = 1; });
 			Add<ScriptConditionSet>(Obj("Door known", next.transform), s => { s.Variable = "door_known"; s.Value = 1; s.silent = true; });

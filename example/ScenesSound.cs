@@ -15,7 +15,7 @@ public static partial class Scenes
 	public static void RegisterSound()
 	{
 		Engine.RegisterScene(Core, BuildSoundCore);
-		Engine.RegisterScene(Street, BuildSoundStreet);
+		RegisterStreetWith(BuildSoundStreet);
 		Engine.RegisterScene(Yard, BuildSoundYard);
 		Engine.RegisterScene(Bar, BuildBar);
 		Engine.RegisterScene(Club, BuildClub);
@@ -65,11 +65,10 @@ public static partial class Scenes
 		contact.calls = new[] { call };
 	}
 
-	public static void BuildSoundStreet()
+	public static void BuildSoundStreet(ScriptSceneController bg)
 	{
-		BuildStreet();
 		GameObject.Find("Line").GetComponent<ScriptDialogFrameReply>().sound = Sound("knock", 1, 0.8f);
-		Step(GameObject.Find(Street).transform.Find("Background").Find("Layer").GetComponent<ScriptLayer>(), "Gate", 0, n => n.location = Yard);
+		Step(bg.GetComponentInChildren<ScriptLayer>(), "Gate", 0, n => n.location = Yard);
 	}
 
 	/// <summary>Wind with birds now and then, rain while gold is 1: the well sets it, the tree clears it; the stranger calls at the bench.</summary>

@@ -12,10 +12,8 @@ public static partial class Scenes
 	/// is 1 OR door_known is at least 2). The stranger's question offers "option_well" while gold is 5,
 	/// and "option_key" until his answer to it has given the key (item 0, whose scene is item_key).
 	/// </summary>
-	public static void BuildStreetVariables()
+	public static void BuildStreetVariables(ScriptSceneController bg)
 	{
-		BuildStreet();
-		ScriptSceneController bg = GameObject.Find(Street).GetComponentInChildren<ScriptSceneController>();
 		ScriptLayer layer = bg.GetComponentInChildren<ScriptLayer>();
 
 		ScriptDialogHolder dlg = Dialog(bg.transform, "WellDialog");

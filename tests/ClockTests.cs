@@ -5,7 +5,7 @@ public class ClockTests : GameTest
 {
 	const float ClockX = 512, WatchX = 973, BombX = 51;
 
-	public ClockTests() { Engine.RegisterScene(Scenes.Street, Scenes.BuildStreetClock); }
+	public ClockTests() { Scenes.RegisterStreetWith(Scenes.BuildStreetClock); }
 
 	static ScriptDate Clock { get { return Camera.main.GetComponent<ScriptDate>(); } }
 	static string Now { get { return Clock.date.ToString(); } }

@@ -9,7 +9,7 @@ public class VariableTests : GameTest
 
 	public VariableTests()
 	{
-		Engine.RegisterScene(Scenes.Street, Scenes.BuildStreetVariables);
+		Scenes.RegisterStreetWith(Scenes.BuildStreetVariables);
 	}
 
 	static string[] Sounds() { return Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).ToArray(); }
