@@ -4,7 +4,7 @@
  * location's ScriptInteractiveObjects. Switched on, it becomes the current location: it places the
  * camera (outside a cutscene), shows its layers and the objects whose conditions pass, gives the
  * interface back unless it disables it, hands SoundManager its ambients and music, and has
- * LevelLoader preload the locations it lists. A click on the background goes to the interactive
+ * LevelLoader preload the locations it lists (outside a cutscene). A click on the background goes to the interactive
  * object under the mouse.
  */
 using UnityEngine;
@@ -91,8 +91,10 @@ public class ScriptSceneController : Switchable
 
 		ObjectActivationUtils.SetActive(gameObject, true);
 		GameState.SetCurBG(this);
-		// A LocationFadeIn switches its location on in a cutscene and moves the camera itself.
-		if (GameState.Instance.state != GameState.State.CUTSCENE)
+		// A LocationFadeIn switches its location on in a cutscene, moves the camera itself and keeps the
+		// old location until its fade ends; the cutscene's end switches the location on again.
+		bool inCutscene = GameState.Instance.state == GameState.State.CUTSCENE;
+		if (!inCutscene)
 		{
 			PlaceCamera();
 		}
@@ -114,7 +116,7 @@ public class ScriptSceneController : Switchable
 			SoundManager.Instance.AddBGTrack(music, musicFadeOnLoop);
 		}
 
-		if (locationsToPreload != null && locationsToPreload.locs != null)
+		if (!inCutscene && locationsToPreload != null && locationsToPreload.locs != null)
 		{
 			List<string> names = new List<string>();
 			for (int i = 0; i < locationsToPreload.locs.Length; ++i)

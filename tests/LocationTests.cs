@@ -101,9 +101,18 @@ public class LocationTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void AFadeInShowsTheNewLocationOverTimeAndKeepsTheOldOneItLists()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AFadeInShowsTheNewLocationOverTheOldOneWhichGoesAtTheEndUnlessListed(bool shopListsYard)
 	{
+		if (!shopListsYard)
+			Engine.RegisterScene(Scenes.Shop, () =>
+			{
+				Scenes.BuildShop();
+				GameObject.Find(Scenes.Shop).GetComponentInChildren<ScriptSceneController>().locationsToPreload =
+					new PreloadList { locs = new[] { new LocationToPreload { locationName = Scenes.Street } } };
+			});
 		Engine.LoadScene(Scenes.CoreYard);
 		Engine.Run(1f);
 		ScriptSceneController yard = GameState.GetCurBG();
@@ -114,14 +123,24 @@ public class LocationTests : GameTest
 		Assert.InRange(layer.color.a, 0.3f, 0.7f);
 		Assert.InRange(Cam.x, 50f, 72f);
 		Assert.Equal(Scenes.Shop, GameState.GetCurBG().sceneName);
-		Assert.True(yard.gameObject.activeSelf);
+		Assert.True(yard != null && yard.gameObject.activeSelf);
 
 		Engine.Run(1f);
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.Equal(1f, layer.color.a);
 		Assert.Equal(new Vector3(81, 0.5f, -10), Cam);
-		Assert.False(yard.gameObject.activeSelf);
-		Assert.Equal(yard, LevelLoader.Instance.GetBG(Scenes.Yard));
+		if (shopListsYard)
+		{
+			Assert.False(yard.gameObject.activeSelf);
+			Assert.Equal(yard, LevelLoader.Instance.GetBG(Scenes.Yard));
+		}
+		else
+		{
+			Assert.True(yard == null);
+			Assert.Null(LevelLoader.Instance.GetBG(Scenes.Yard));
+			Engine.Run(2.5f);
+			Assert.NotNull(LevelLoader.Instance.GetBG(Scenes.Street));
+		}
 		Assert.Empty(Engine.Errors);
 	}
 
