@@ -1,5 +1,5 @@
-// The start: loads the episode's core scene, as Unity would, and runs the frame loop on commands read
-// from standard input, one a line: "click X Y" (screen pixels, origin top left), "wait SECONDS", "quit".
+// The start: begins a new game in slot 1 on the episode's core scene, as the title's New Game would,
+// and runs the frame loop on commands read from standard input, one a line: "click X Y" (screen pixels, origin top left), "wait SECONDS", "quit".
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -9,7 +9,8 @@ public static class Program
 	public static void Main()
 	{
 		Scenes.Register();
-		Engine.LoadScene(Scenes.Core);
+		SaveManager.SetCore(Scenes.Core);
+		SaveManager.NewGame(1);
 		Engine.Run(1f);
 		Report();
 		string line;

@@ -15,14 +15,6 @@ public class EpisodeTests : GameTest
 	// the screen x of the station's steps
 	const float NextEpisode = 128, Menu = 282, Cinema = 435, Notebook = 589, Checkpoint = 742, ToEnd = 896;
 
-	/// <summary>Starts a new game in slot 1, as the main menu does.</summary>
-	static void NewGame()
-	{
-		SaveManager.SetCore(Scenes.Core);
-		SaveManager.NewGame(1);
-		Engine.Run(1);
-	}
-
 	static void Click(float x, float seconds) { Engine.Click(x, 384); Engine.Run(seconds); }
 
 	static string Location { get { return GameState.GetCurBG().sceneName; } }
@@ -47,14 +39,14 @@ public class EpisodeTests : GameTest
 	[Fact]
 	public void TheNextEpisodeStartsOnlyWhenBought()
 	{
-		NewGame();
+		Start();
 		Click(NextEpisode, 2);
 		Assert.Equal(Scenes.ShopIOS, Location);
 		Assert.Equal(2, SaveManager.GetEpisodeNumber(1));
 		Assert.False(PlayerPrefs.HasKey("ep1_unlocked"));
 
 		PlayerPrefs.SetString("ep1_unlocked", Cryptoshield.EncodeString("1"));
-		NewGame();
+		Start();
 		Click(NextEpisode, 2);
 		Assert.Equal(Scenes.Core2, Application.loadedLevelName);
 		Assert.Equal(Scenes.Intro2, Location);
@@ -65,7 +57,7 @@ public class EpisodeTests : GameTest
 	[Fact]
 	public void AMovieACheckpointQuitAndTheMainMenuEndSteps()
 	{
-		NewGame();
+		Start();
 		Click(Cinema, 3);
 		// fast-forward held through the trailer: the movie plays, then the credits type on as the button was reset
 		string log = Logged(() => { Engine.TouchBegin(50, 50); Engine.Run(2); });
@@ -96,7 +88,7 @@ public class EpisodeTests : GameTest
 	[Fact]
 	public void TheEndScreenShowsItsTextAndLinks()
 	{
-		NewGame();
+		Start();
 		Click(ToEnd, 2);
 		Assert.Equal("1", Decode(PlayerPrefs.GetString("ff_unlocked_1")));
 		Assert.Contains("To be continued...", Texts());
@@ -129,7 +121,7 @@ public class EpisodeTests : GameTest
 	[Fact]
 	public void EpisodeBoundsAndFlagsThatAreNoPurchase()
 	{
-		NewGame();
+		Start();
 		var step = (ScriptNextDialogFrame)Find<ScriptInteractiveObject>("NextEpisode").actions[0];
 		EpisodeLocker.LAST_EPISODE = EpisodeLocker.LAST_EP_EN;
 		foreach (int episode in new[] { 5, 6 })
@@ -145,7 +137,7 @@ public class EpisodeTests : GameTest
 		Click(NextEpisode, 2);
 		Assert.Equal(Scenes.ShopIOS, Location);
 
-		NewGame();
+		Start();
 		PlayerPrefs.SetString("ep1_unlocked", "#not a flag#");
 		Click(NextEpisode, 2);
 		Assert.Equal(Scenes.ShopIOS, Location);

@@ -38,10 +38,11 @@ public abstract class GameTest : IDisposable
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 
-	/// <summary>Loads the core scene and runs until the starting location is the current one.</summary>
+	/// <summary>Starts a new game in slot 1 on the core scene, as the start does, and runs until the starting location is the current one.</summary>
 	protected static void Start()
 	{
-		Engine.LoadScene(Scenes.Core);
+		SaveManager.SetCore(Scenes.Core);
+		SaveManager.NewGame(1);
 		Engine.Run(1f);
 	}
 

@@ -42,7 +42,8 @@ public class SaveTests : GameTest
 		Assert.Equal("00:00:04", SaveManager.GetSaveTime(1));
 
 		NewProcess();
-		Start();
+		Engine.LoadScene(Scenes.Core);	// as Unity opens the scene, with no new game over slot 1
+		Engine.Run(1f);
 		Assert.Equal(new[] { 1, 0, 0 }, GameVariables.Instance.values);
 		Assert.False(ScriptPhoneItem.broken);
 		Menu();
@@ -84,7 +85,7 @@ public class SaveTests : GameTest
 		Assert.Equal(9, SaveManager.GetVariable(2, "gold"));
 
 		Row(Row1);
-		Assert.StartsWith("Slot 1|Slot 1|Episode 1\n00:00:0", Texts());
+		Assert.StartsWith("Auto. Ep. 0\n00:00|Auto. Ep. 0\n00:00|Episode 1\n00:00:0", Texts());
 		Assert.Contains("Slot 3|Slot 3|Back", Texts());
 		Row(Row3);
 		Engine.Click(945, 107);	// minimize
