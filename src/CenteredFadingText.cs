@@ -10,7 +10,7 @@ public class CenteredFadingText : ScriptDialogBaseChildTextItem
 {
 	/// <summary>
 	/// Length in seconds of each half of the fade; a value of zero or less is replaced with 4 in
-	/// Start.
+	/// Awake.
 	/// </summary>
 	public float fadeTime = 4.0f;
 	
@@ -23,6 +23,16 @@ public class CenteredFadingText : ScriptDialogBaseChildTextItem
 	private GUIStyle _style;
 	
 	private bool _finished;
+	
+	protected override void Awake()
+	{
+		base.Awake();
+		// fade time check
+		if(fadeTime < 0 || Mathf.Approximately(fadeTime, 0))
+		{
+			fadeTime = 4.0f;
+		}
+	}
 	
 	protected override void Start()
 	{
@@ -44,12 +54,6 @@ public class CenteredFadingText : ScriptDialogBaseChildTextItem
 		_style.font = BottomDialogBlueDefaultParams.Instance.defaultTextFont;
 		_style.alignment = TextAnchor.MiddleCenter;
 		_style.normal.textColor = BottomDialogBlueDefaultParams.Instance.defaultTextColor;
-		
-		// fade time check
-		if(fadeTime < 0 || Mathf.Approximately(fadeTime, 0))
-		{
-			fadeTime = 4.0f;
-		}
 	}
 	
 	public override bool EnableElement(bool bEnable)

@@ -76,9 +76,16 @@ public class DialogTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void ACenteredTextFadesAndMovesOnByItself()
+	[Theory]
+	[InlineData(1f, 1f)]
+	[InlineData(0f, 4f)]	// no fade time: 4 s, from the first show
+	public void ACenteredTextFadesAndMovesOnByItself(float fadeTime, float fade)
 	{
+		Engine.RegisterScene(Scenes.Dialogs, () =>
+		{
+			Scenes.BuildDialogs();
+			GameObject.Find("Centered").GetComponentInChildren<CenteredFadingText>().fadeTime = fadeTime;
+		});
 		Start();
 		Engine.Click(512, 384);
 		Engine.Run(1f);
@@ -87,7 +94,8 @@ public class DialogTests : GameTest
 		Engine.Run(1f);
 		Assert.Equal(GameState.State.DIALOG, State);
 		Assert.Equal("Closed for lunch", Texts());
-		Engine.Run(1.2f);
+		Assert.InRange(Engine.Drawn.Single(d => d.kind == "label").color.a * fade, 0.9f, 1.01f);
+		Engine.Run(2 * fade - 0.8f);
 		Assert.Equal(GameState.State.CLOSEUP, State); // the state the dialog found
 		Assert.Equal("", Texts());
 		Assert.Empty(Engine.Errors);
