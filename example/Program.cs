@@ -1,5 +1,6 @@
 // The start: begins a new game in slot 1 on the episode's core scene, as the title's New Game would,
-// and runs the frame loop on commands read from standard input, one a line: "click X Y" (screen pixels, origin top left), "wait SECONDS", "quit".
+// and runs the frame loop on commands read from standard input, one a line: "click X Y" (screen
+// pixels, origin top left), "wait SECONDS", "quit".
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -4,8 +4,8 @@
  * location's ScriptInteractiveObjects. Switched on, it becomes the current location: it places the
  * camera (outside a cutscene), shows its layers and the objects whose conditions pass, gives the
  * interface back unless it disables it, hands SoundManager its ambients and music, and has
- * LevelLoader preload the locations it lists (outside a cutscene). A click on the background goes to the interactive
- * object under the mouse.
+ * LevelLoader preload the locations it lists (outside a cutscene). A click on the background goes
+ * to the interactive object under the mouse.
  */
 using UnityEngine;
 using System.Collections.Generic;
