@@ -18,7 +18,7 @@ public class AnimationManager: MonoBehaviour
 				if (!go)
 				{
 					go = new GameObject();
-					go.tag = "GameConfig";
+					go.tag = "AnimationManager";
 				}
 				//try get the constant from the level, otherwise create it
 				_inst = go.GetComponent<AnimationManager>();

@@ -56,6 +56,7 @@ public class CameraOverlay : MonoBehaviour
         if (_ovr != null && _ovr.overlayItems != null && _ovr.overlayItems.Length > 0)
         {
             bool flg = true;
+            _img = null;
             // Check all the cases.
             // The one that returns true FIRST gets drawn
             for (int i = 0 ; i < _ovr.overlayItems.Length && flg; ++i)

@@ -34,7 +34,7 @@ public class Cutscene : ScriptCondtionalEntityBase
         if (PhantomActive)
             return;
 
-        if (events[_curEvent].HasFinished())
+        if (events[_curEvent] == null || events[_curEvent].HasFinished())
         {
             NextEvent();
         }

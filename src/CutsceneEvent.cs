@@ -55,6 +55,7 @@ public class CutsceneEvent : ScriptCondtionalEntityBase
         {
             for (int i = 0; i < modifiers.Length; i++)
             {
+                if (modifiers[i] == null) continue;
                 FadeInOut fio = modifiers[i].GetComponent<FadeInOut>();
                 EyesOpenCloseEffect eoc = modifiers[i].GetComponent<EyesOpenCloseEffect>();
 
@@ -82,6 +83,7 @@ public class CutsceneEvent : ScriptCondtionalEntityBase
         {
             for (int i = 0; i < actions.Length; i++)
             {
+                if (actions[i] == null) continue;
                 AnimationPlayer an = actions[i].GetComponent<AnimationPlayer>();
                 if (an != null)
                 {
@@ -108,6 +110,7 @@ public class CutsceneEvent : ScriptCondtionalEntityBase
         {
             for (int i = 0; i < modifiers.Length; i++)
             {
+                if (modifiers[i] == null) continue;
                 LocationFadeIn mod = modifiers[i].GetComponent<LocationFadeIn>();
                 if (mod != null && mod.location.Length > 0)
                 {

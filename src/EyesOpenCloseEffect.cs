@@ -209,6 +209,8 @@ public class EyesOpenCloseEffect : ScriptConditionModify
             Shutdown();
             return;
         }
+        if (_m != null)
+            Destroy(_m);
         _m = new Mesh();
 
         _v = new Vector3[_vertNum];
@@ -272,6 +274,8 @@ public class EyesOpenCloseEffect : ScriptConditionModify
 
         _hasBeenApplied = true;
         InitMesh();
+        if (Camera.main == null)
+            return;
         _finished = false;
         _canStart = false;
         ObjectActivationUtils.SetActive(gameObject, true);

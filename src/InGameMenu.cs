@@ -306,7 +306,7 @@ public class InGameMenu : MonoBehaviour {
 				case InGameMenuAnimState.MAXIMIZED:
 					if((curAlpha <= 1f || curAlpha >= 0f))
 					{
-						curAlpha += Time.deltaTime/1.5f;
+						curAlpha = Mathf.Min(1f, curAlpha + Time.deltaTime/1.5f);
 					}
 					
 					spinTheWheel();

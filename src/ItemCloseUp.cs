@@ -221,7 +221,7 @@ public class ItemCloseUp : Switchable
 		gameObject.GetComponent<Collider>().enabled = bEnable;
 		if(bEnable)
 		{
-			if(GameState.GetCurCloseup() != null && GameState.GetCurCloseup() != null)
+			if(GameState.GetCurCloseup() != null && GameState.GetCurCloseup() != this)
 			{//disable closeup we're returning from
 				GameState.GetCurCloseup().EnableElement(false);
 			}

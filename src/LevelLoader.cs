@@ -284,13 +284,12 @@ public class LevelLoader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns without action when s is untracked, when the current location has no preload list,
-	/// or when that list names s. Otherwise the root is destroyed and the entry removed, even if it
-	/// is still loading.
+	/// Returns without action when s is untracked or still loading, when the current location has no
+	/// preload list, or when that list names s. Otherwise the root is destroyed and the entry removed.
 	/// </summary>
 	public void UnloadLevel(string s)
 	{
-		if (!_loaded.ContainsKey(s))
+		if (!_loaded.ContainsKey(s) || _loaded[s].bg == null)
 			return;
 
 		ScriptSceneController p = GameState.GetCurBG();
@@ -332,7 +331,7 @@ public class LevelLoader : MonoBehaviour {
 	{
 		if (GameState.Instance.state == GameState.State.LOADING)
 		{
-			LoadingGUI.Instance.DrawLoadingIndicator((loader != null) ? loader.progress * 100.0f : 0.0f);
+			LoadingGUI.Instance.DrawLoadingIndicator((loader != null) ? loader.progress : 0.0f);
 		}
 	}
 }

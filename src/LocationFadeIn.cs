@@ -54,9 +54,9 @@ public class LocationFadeIn : ScriptConditionModify
 			
 			if ( time > 0 )
 			{
-				_dx = _newPos.x - Camera.main.transform.position.x;
-				_dy = _newPos.y - Camera.main.transform.position.y;
-				_dz = _newOSize - Camera.main.orthographicSize;
+				_dx = (_newPos.x - Camera.main.transform.position.x) / time;
+				_dy = (_newPos.y - Camera.main.transform.position.y) / time;
+				_dz = (_newOSize - Camera.main.orthographicSize) / time;
 			}
 		}
 		

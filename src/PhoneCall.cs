@@ -118,6 +118,7 @@ public class PhoneCall : ScriptDialogHolder
 		else if (_result == 4 && !_mono.gameObject.activeInHierarchy)
 		{ // on ignore false
 			_result = 0;
+			_startTime = Time.time;
 			GameState.SetActiveDialog(this);
 			SoundManager.Instance.PlayAmbient(SoundCfg.Instance.phoneTune);
 		}

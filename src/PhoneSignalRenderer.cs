@@ -183,7 +183,7 @@ public class PhoneSignalRenderer : MonoBehaviour
 		clr0.b = 0.85f;
 		clr0.a = 1.0f;
 		
-		GL.Color(clr0);
+		GL.Color(clr);
 		for (int i=0; i<_numVerts; ++i)
 			GL.Vertex( _v[i] );
 	}
@@ -284,7 +284,7 @@ public class PhoneSignalRenderer : MonoBehaviour
 		{ 
 			if(!_inst)
 			{
-				GameObject mainCamera = Camera.main.gameObject;
+				GameObject mainCamera = Camera.main ? Camera.main.gameObject : null;
 
 				if (mainCamera == null)
 					return null;

@@ -266,8 +266,8 @@ public static class SaveManager
     }
 
     /// <summary>
-    /// Unlike Load, this does nothing when no core scene is set. It clears slot "1_", writes a save
-    /// time there and resets the phone flag before reloading the core scene.
+    /// Unlike Load, this does nothing when no core scene is set. It clears the player's slot, writes a
+    /// save time there and resets the phone flag before reloading the core scene.
     /// </summary>
     public static void NewGame(int player)
     {
@@ -283,12 +283,12 @@ public static class SaveManager
         
         isLoading = false;
         oldTime = "00:00:00";
-        string p = "1_";
+        string p = player.ToString() + "_";
 
         PlayerPrefs.ClearWithPrefix(p);
 
-        PlayerPrefs.Flush(false);
         PlayerPrefs.SetString(p + SAVETIME, "00:00");
+        PlayerPrefs.Flush(false);
         ScriptPhoneItem.broken = false;
         Application.LoadLevel(_core);
         _playStart = Time.time;

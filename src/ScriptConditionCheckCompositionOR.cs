@@ -37,7 +37,7 @@ public class ScriptConditionCheckCompositionOR : ScriptConditionCheck
 	}
 	public override bool Check()
 	{
-		for(int i = 0; i < _checks.Length; ++i)
+		for(int i = 0; _checks != null && i < _checks.Length; ++i)
 		{
 			if(_checks[i] != null)
 			{

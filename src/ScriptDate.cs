@@ -61,7 +61,8 @@ public class ScriptDate : MonoBehaviour {
 	
 	public void Die()
 	{
-		Date a = GetRemainingTime();
+		Date a = new Date();
+		a.Copy(GetRemainingTime());
 		AdvanceTime(a);
 	}
 	

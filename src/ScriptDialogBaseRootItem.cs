@@ -228,6 +228,7 @@ public class ScriptDialogBaseRootItem : ScriptCondtionalEntityBase
             for (int i = 0; i < _anims.Count; ++i)
             {
                 a = _anims[i];
+                needed_anim_time = _text.GetDuration();
                 // An entry with an empty animation list is skipped, but any null entry or clip
                 // aborts the whole pass without setting _modifiedAnim, so it is retried on the
                 // next enable.

@@ -126,7 +126,7 @@ public class ScriptDialogFrameSelect : ScriptDialogBaseRootItem {
 				    _options[j].ChooseButtArea.y = PlayerSelectionArea.y + k * h * (elH + elSp);				   
 				    _options[j].ChooseButtArea.width = w;
 				    _options[j].ChooseButtArea.height = elH * h;
-				    _options[j].ChooseButtArea.x = Screen.width - w;
+				    _options[j].ChooseButtArea.x = PlayerSelectionArea.x;
 				    _options[j].UpdateTextArea();
 				    k++;
 			}

@@ -245,6 +245,7 @@ public class ScriptDialogHolder : ScriptCondtionalEntityBase {
 		}
 		
 		if(!_wasEnabled) {
+			_wasEnabled = true; // so that OnDisable restores the state EnableElement set
 			EnableElement(false);
 		}
 	}

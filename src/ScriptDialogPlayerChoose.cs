@@ -149,7 +149,7 @@ public class ScriptDialogPlayerChoose : ScriptDialogBaseChildTextItem {
 		
 		if(res != 1)
 		{
-			if(!_selector.transform.parent)
+			if(!_selector || !_selector.transform.parent)
 				print("DialogFrameSelect needs a DialogHolder parent.");
 			else
 			{

@@ -222,6 +222,9 @@ public class ScriptDialogTextBoxed : ScriptDialogBaseChildTextItem
 		
 		Texture2D tEdge = BottomDialogBlueDefaultParams.Instance.defaultNameEdge;
 		Texture2D tCenter = BottomDialogBlueDefaultParams.Instance.defaultNameCenter;
+		// OnGUI draws no name plate without them; the built-in white texture then only sizes it
+		if(tEdge == null) tEdge = Texture2D.whiteTexture;
+		if(tCenter == null) tCenter = Texture2D.whiteTexture;
 		
 		_nameSize = _nameStyle.CalcSize(new GUIContent(outName));
 		

@@ -168,7 +168,7 @@ public class ScriptInteractiveObject : ScriptCondtionalEntityBase
 				int i = 0;
 				for (; i < animations.Length; ++i)
 				{
-					if (animations[i].gameObject.activeInHierarchy)
+					if (animations[i] != null && animations[i].gameObject.activeInHierarchy)
 					{
 						break;
 					}

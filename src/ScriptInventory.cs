@@ -296,7 +296,7 @@ public class ScriptInventory : MonoBehaviour
 
             _scrollMax = _itemArea_act.height - _itemArea.height;
 
-            GUI.BeginScrollView(_itemArea, _scroll, _itemArea_act);
+            _scroll = GUI.BeginScrollView(_itemArea, _scroll, _itemArea_act);
 
             int i = 0, j = 0;
             _itemRect.x = j * (w + hSep);
@@ -399,7 +399,9 @@ public class ScriptInventory : MonoBehaviour
         {
             AddedItem it = _addQueue.Dequeue();
             ScriptInventoryObject io = Items.Instance.GetItem(it.id);
-            if (io != null)
+            if (HaveItem(it.id, 0))
+                AddItem(it.id, it.q);
+            else if (io != null)
             {
                 InventoryObject o = new InventoryObject();
                 o.quantity = it.q;
@@ -422,6 +424,7 @@ public class ScriptInventory : MonoBehaviour
                 if (o.obj == null)
                 {
                     Debug.Log("ITEMADDER : null item meh");
+                    continue;
                 }
                 o.style = new GUIStyle();
                 o.style.normal.background = o.obj.inventoryIcon;

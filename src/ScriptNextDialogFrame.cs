@@ -252,6 +252,7 @@ public class ScriptNextDialogFrame : ScriptNextBase
                     if (hasBundle)
                     {
                         EnableElement(true);
+                        _loadNextEp = true;
                         StartCoroutine(LoadNextEpisode(id));
 
                         if (_movieHasPlayed)
@@ -318,6 +319,8 @@ public class ScriptNextDialogFrame : ScriptNextBase
 
         if( newbg == null )
         {
+            transform.parent = thisParent;
+            GameState.SetState(GameState.State.NEUTRAL);
             if (_loading)
                 _loading = false;
 

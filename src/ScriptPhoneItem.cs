@@ -205,11 +205,11 @@ public class ScriptPhoneItem : ScriptInventoryObject
         _contactArea_act.x = 0;
         _contactArea_act.y = 0;
         _contactArea_act.width = _contactArea.width - GUI.skin.verticalScrollbar.fixedWidth + GUI.skin.verticalScrollbar.padding.left - GUI.skin.verticalScrollbar.padding.right;
-        _contactArea_act.height = known * 0.3f * _contactArea.height;
+        _contactArea_act.height = known * (contactHeight + contactSpace) * _contactArea.height;
 
-        _contactScrollMax = _contactArea_act.height - _contactArea.height;
+        _contactScrollMax = Mathf.Max(0.0f, _contactArea_act.height - _contactArea.height);
 
-        GUI.BeginScrollView(_contactArea, _contactScroll, _contactArea_act);
+        _contactScroll = GUI.BeginScrollView(_contactArea, _contactScroll, _contactArea_act);
         known = 0;
         for (int p = 0; p < contacts.Length; ++p)
         {

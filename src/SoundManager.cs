@@ -282,7 +282,7 @@ public class SoundManager : MonoBehaviour {
 			if( _mainMusic.isPlaying && _fadeOnLoop && ((_mainMusic.clip.length - _mainMusic.time) <= fadeTime) && Mathf.Approximately( _mainDelta, 0.0f ) ) {
 				_mainDelta = -_mainMusic.volume / fadeTime;
 			}
-			else if( Mathf.Approximately( _bgDelayStart, 0.0f ) && !_fadeOnLoop && Mathf.Approximately( _mainMusic.time, _mainMusic.clip.length ) ) {
+			else if( Mathf.Approximately( _bgDelayStart, 0.0f ) && !_fadeOnLoop && !_mainMusic.isPlaying ) {
 				if( !Mathf.Approximately( _bgDelay.core, 0.0f ) || !Mathf.Approximately( _bgDelay.delta, 0.0f ) ) {
 					_mainMusic.Stop();
 					_bgDelayStart = Time.time;
@@ -376,6 +376,8 @@ public class SoundManager : MonoBehaviour {
 		if( _secondMusic != null && _secondMusic.clip != null ) {
 			_secondMusic.Pause();
 		}
+		_phoneAmbient.Pause();
+		_frameAmbient.Pause();
 		if (_mainAmbient != null)
 		{
 			for (int i = 0; i < _mainAmbient.Length; i++)
@@ -401,7 +403,9 @@ public class SoundManager : MonoBehaviour {
 	
 	public void UnpauseAll() {
 		_allPaused = false;
-		if( _mainMusic != null && _mainMusic.clip != null ) {
+		_phoneAmbient.UnPause();
+		_frameAmbient.UnPause();
+		if( _mainMusic != null && _mainMusic.clip != null && Mathf.Approximately( _bgDelayStart, 0.0f ) ) {
 			_mainMusic.Play();
 		}
 		if( _secondMusic != null && _secondMusic.clip != null ) {

@@ -20,7 +20,7 @@ namespace UnityEngine
 	{
 		AudioClip _clip;
 		float _volume = 1, _pos, _since;
-		bool _playing;
+		bool _playing, _paused;
 
 		public bool loop;
 		public int priority = 128;
@@ -38,14 +38,14 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return _playing && _clip != null && (loop ? Length > 0 : Elapsed < Length); } }
 
-		// A source that ran to the end of its clip stays there (time == clip.length) until played again.
+		// As Unity: a source that ran to the end of its clip is back at its start (time 0), not playing.
 		public float time
 		{
 			get
 			{
 				float len = Length, t = Elapsed;
 				if (len <= 0) return 0;
-				return loop ? t % len : Mathf.Min(t, len);
+				return loop ? t % len : (t < len ? t : 0);
 			}
 			set { _pos = Mathf.Clamp(value, 0, Length); _since = Time.time; }
 		}
@@ -61,16 +61,23 @@ namespace UnityEngine
 			if (_playing || (!loop && _pos >= Length)) _pos = 0;
 			_since = Time.time;
 			_playing = true;
+			_paused = false;
 		}
 		public void Pause()
 		{
-			if (!_playing) return;
+			if (!isPlaying) return;
 			_pos = time;
 			_playing = false;
+			_paused = true;
+		}
+		public void UnPause()
+		{
+			if (_paused) Play();
 		}
 		public void Stop()
 		{
 			_playing = false;
+			_paused = false;
 			_pos = 0;
 		}
 

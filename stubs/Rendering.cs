@@ -11,7 +11,9 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] _pixels;
+		static Texture2D _white;
 		public Texture2D(int width, int height) { _width = width; _height = height; }
+		public static Texture2D whiteTexture { get { return _white ?? (_white = new Texture2D(4, 4) { name = "white" }); } }
 
 		public void SetPixel(int x, int y, Color c)
 		{

@@ -14,7 +14,15 @@ public class CutsceneTests : GameTest
 	public void ACutsceneOfFourEventsPlaysThroughToItsEndAction()
 	{
 		Cutscene cs = null;
-		Scenes.RegisterStreetWith(bg => cs = Scenes.BuildIntro(bg));
+		Scenes.RegisterStreetWith(bg =>
+		{
+			cs = Scenes.BuildIntro(bg);
+			// empty slots, which playing an event and starting one pass over
+			CutsceneEvent[] ev = cs.events;
+			ev[0].modifiers = ev[0].modifiers.Concat(new ScriptConditionModify[] { null }).ToArray();
+			ev[1].actions = new ScriptCondtionalEntityBase[] { null }.Concat(ev[1].actions).ToArray();
+			cs.events = new[] { ev[0], ev[1], ev[2], null, ev[3] };
+		});
 		Start();
 		Engine.Click(512, 154);
 		Assert.Equal(GameState.State.CUTSCENE, State);
@@ -165,7 +173,8 @@ public class CutsceneTests : GameTest
 	[Fact]
 	public void AFrameSetsTheOverlayWhoseCheckPassesFirst()
 	{
-		Scenes.RegisterStreetWith(Scenes.BuildOverlays);
+		OverlayParams ovr = null;
+		Scenes.RegisterStreetWith(bg => { Scenes.BuildOverlays(bg); ovr = GameObject.Find("Overlay").GetComponent<SetOverlay>().ovr; });
 		Start();
 		Engine.Click(281, 384);
 		Engine.Run(1f);
@@ -174,6 +183,10 @@ public class CutsceneTests : GameTest
 		Tap(1f);
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.Equal(new Rect(128, 0, 768, 768), Engine.Drawn.Single(d => d.texture != null && d.texture.name == "rain").rect);
+		ovr.overlayItems = new[] { ovr.overlayItems[0] };
+		GameVariables.Instance.values[2] = 0;
+		Engine.Frame();
+		Assert.False(Drew("rain"));	// no check passes now
 		Engine.Click(742, 384);
 		Engine.Run(1f);
 		Assert.False(Drew("rain") || Drew("night"));

@@ -40,7 +40,8 @@ public class DialogTests : GameTest
 		Assert.Equal("Guard|Ha", Texts());
 		Assert.Equal(1, Var("door_known")); // START, when the frame opened
 		Assert.Equal(0, Var("gold"));
-		// The guard's own file: what lies outside its containers, or in foreign elements, is not read.
+		// The guard's own file: what lies outside its containers, or in foreign elements, is not read;
+		// an empty element ends where it starts.
 		Assert.Equal("Guard|Halt! |Nobody| passes.", Finish());
 		Next();
 		Assert.Equal("Warn", ActiveFrame);
@@ -53,6 +54,30 @@ public class DialogTests : GameTest
 		Next();
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.Null(GameState.GetActiveDialog());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ALineShowsWithoutTheNamePlatesArtAndADialogWithNoPassingFrameCloses()
+	{
+		Engine.RegisterScene(Scenes.Dialogs, () =>
+		{
+			BottomDialogBlueDefaultParams.Instance.defaultNameEdge = null;
+			Scenes.BuildDialogs();
+			GameObject.Find("ClerkDialog").GetComponent<ScriptDialogHolder>().startingFrame = new[] { GameObject.Find("Closed").GetComponent<ScriptDialogBaseRootItem>() };
+		});
+		Start();
+		Engine.Click(320, 384);	// the clerk's only frame needs the guard met
+		Engine.Run(1.5f);
+		Assert.Equal(GameState.State.NEUTRAL, State);
+		Assert.Null(GameState.GetActiveDialog());
+
+		Engine.Click(128, 384);
+		Engine.Run(1.2f);
+		Assert.Equal("Guard|Ha", Texts());
+		Assert.Equal("Guard|Halt! |Nobody| passes.", Finish());
+		Next();
+		Assert.Equal("Warn", ActiveFrame);
 		Assert.Empty(Engine.Errors);
 	}
 

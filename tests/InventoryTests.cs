@@ -114,7 +114,9 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void QuantitiesAddUpAndRunOutAndBadItemsOrQuantitiesAreRefused()
 	{
+		Engine.RegisterScene(Scenes.PhotoItem, () => { }); // its load gives no item
 		Start();
+		ScriptInventory.Instance.AddItem(1);
 		GameObject go = new GameObject("Rules");
 		var add = go.AddComponent<ScriptItemAdd>();
 		var remove = go.AddComponent<ScriptItemRemove>();

@@ -102,9 +102,9 @@ public class LocationTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void AFadeInShowsTheNewLocationOverTheOldOneWhichGoesAtTheEndUnlessListed(bool shopListsYard)
+	[InlineData(true, 1f)]
+	[InlineData(false, 2f)]
+	public void AFadeInShowsTheNewLocationOverTheOldOneWhichGoesAtTheEndUnlessListed(bool shopListsYard, float time)
 	{
 		if (!shopListsYard)
 			Engine.RegisterScene(Scenes.Shop, () =>
@@ -116,16 +116,17 @@ public class LocationTests : GameTest
 		Engine.LoadScene(Scenes.CoreYard);
 		Engine.Run(1f);
 		ScriptSceneController yard = GameState.GetCurBG();
+		Named(yard.transform, "FadeIn").GetComponent<LocationFadeIn>().time = time;
 		ClickOn("Window");
 		RunUntil(() => State == GameState.State.CUTSCENE);
 		Material layer = LevelLoader.Instance.GetBG(Scenes.Shop).layers[0].GetComponent<Renderer>().sharedMaterial;
-		Engine.Run(0.5f);
+		Engine.Run(time / 2);
 		Assert.InRange(layer.color.a, 0.3f, 0.7f);
-		Assert.InRange(Cam.x, 50f, 72f);
+		Assert.InRange(Cam.x, 50f, 72f);	// half way, whatever the fade's time
 		Assert.Equal(Scenes.Shop, GameState.GetCurBG().sceneName);
 		Assert.True(yard != null && yard.gameObject.activeSelf);
 
-		Engine.Run(1f);
+		Engine.Run(time);
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.Equal(1f, layer.color.a);
 		Assert.Equal(new Vector3(81, 0.5f, -10), Cam);
@@ -203,6 +204,8 @@ public class LocationTests : GameTest
 	{
 		Engine.LoadScene(Scenes.CoreShop);
 		Engine.Run(1f);
+		var chest = Named(GameState.GetCurBG().transform, "Chest").GetComponent<ScriptInteractiveObject>();
+		chest.animations = new AnimationPlayer[] { null }.Concat(chest.animations).ToArray(); // an empty slot
 		Assert.False(On("Chest"));
 		GameVariables.Instance.values[2] = 1;
 		Engine.Frame();
@@ -267,5 +270,34 @@ public class LocationTests : GameTest
 		Assert.Equal(1, Scenes.ShopBuilds);
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.NotNull(loader.GetBG(Scenes.Shop));
+
+		// a location still loading is not unloaded: its load ends as usual
+		GameState.GetCurBG().locationsToPreload = new PreloadList { locs = new LocationToPreload[0] };
+		loader.StartCoroutine(loader.LoadLevel(Scenes.Yard, false));
+		loader.UnloadLevel(Scenes.Yard);
+		Engine.Run(1f);
+		Assert.Equal(GameState.State.NEUTRAL, State);
+		Assert.NotNull(loader.GetBG(Scenes.Yard));
+		Assert.Single(Engine.Errors);
+	}
+
+	[Fact]
+	public void AStepIntoALocationStillLoadingGivesUpAndLeavesTheStepWhereItWas()
+	{
+		Engine.LoadScene(Scenes.CoreYard);
+		Engine.Run(1f);
+		Transform step = Named(GameState.GetCurBG().transform, "Next");
+		Transform frame = step.parent;
+		ClickOn("Gate");
+		Engine.Run(3f);
+		Engine.Click(500, 600);
+		Engine.Run(0.5f);
+		LevelLoader.Instance.StartCoroutine(LevelLoader.Instance.LoadLevelAsync(Scenes.Shop)); // as the preloader would
+		Engine.Click(500, 600);
+		Engine.Run(0.5f);
+		Assert.Equal(GameState.State.NEUTRAL, State);
+		Assert.Equal(frame, step.parent);
+		Assert.Equal(Scenes.Yard, GameState.GetCurBG().sceneName);
+		Assert.Empty(Engine.Errors);
 	}
 }

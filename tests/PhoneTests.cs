@@ -155,12 +155,35 @@ public class PhoneTests : GameTest
 		Line();
 		Assert.Contains("Whoever it is, they can wait.", Texts());
 		Next();
+		// the call rings again for its whole timeout, then is refused, as its handler runs once
+		Assert.Equal(GameState.State.PHONECALL, State);
+		Assert.True(Playing("tune"));
+		Engine.Run(2.5f);
+		Assert.Equal(GameState.State.PHONECALL, State);
+		Engine.Run(2f);
 		Assert.Equal(GameState.State.NEUTRAL, State);
 		Assert.True(Playing("refuse"));
 		Assert.False(Playing("tune"));
 
 		ClickThing(0);
 		Assert.Equal(GameState.State.NEUTRAL, State);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheContactListScrollsToItsLastRowWhateverItsRowsHeightAndSpace()
+	{
+		Start();
+		ScriptPhoneItem phone = ScriptPhoneItem.Instance;
+		phone.contactHeight = 0.5f;
+		phone.contactSpace = 0.1f;
+		phone.contacts[1].isKnown = true;
+		OpenPhone();
+		Engine.TouchBegin(ContactX, 400); Engine.TouchMove(ContactX, 100); Engine.TouchEnd();
+		Engine.Frame();
+		Rect window = Engine.Drawn.First(d => d.texture == BottomDialogBlueDefaultParams.Instance.phoneWindows).rect;
+		Rect janitor = Engine.Drawn.Single(d => d.kind == "button" && d.text == "Janitor").rect;
+		Assert.InRange(janitor.yMax, window.y + 0.8f * window.height, window.y + 0.88f * window.height + 0.1f); // the list's foot
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -154,6 +154,10 @@ public class SaveTests : GameTest
 		Assert.Equal(Scenes.Street, GameState.GetCurBG().sceneName);
 		SaveManager.SetStageNumber(2);
 		Assert.Equal(2, GameVariables.Instance.values[0]);
+		SaveManager.Save(1);
+		SaveManager.NewGame(2);
+		Assert.Equal(2, SaveManager.GetEpisodeNumber(1));	// another player's new game keeps slot 1
+		Assert.True(SaveManager.PlayerHasSave(2));
 		Assert.Empty(Engine.Errors);
 	}
 

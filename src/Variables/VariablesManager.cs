@@ -105,7 +105,7 @@ namespace Variables
                 m_XML = null;
                 m_IsInVariablesContainer = false;
                 m_IsInVariable = false;
-                sXmlText.Replace('\n', ' ');
+                sXmlText = sXmlText.Replace('\n', ' ');
                 m_XML = new XmlTextReader(new System.IO.StringReader(sXmlText));
                 // A null XmlResolver stops the reader from fetching external resources such as
                 // DTDs.
@@ -189,7 +189,7 @@ namespace Variables
 
                             // Outside a container, elements are walked into rather than skipped,
                             // so a Conditions or Texts element nested at any depth is still found.
-                            if (IsExpectingContainer() && IsContainerNode()) NowExpectsVariable(true);
+                            if (IsExpectingContainer() && IsContainerNode() && !m_XML.IsEmptyElement) NowExpectsVariable(true);
                             break;
                         case XmlNodeType.EndElement:
                             // Leaving a container returns the state machine to waiting for the
@@ -205,6 +205,10 @@ namespace Variables
             catch (XmlException)
             {
                 Console.WriteLine("XML Parsing failed!");
+            }
+            finally
+            {
+                m_XML.Close();
             }
         }
 
@@ -244,7 +248,7 @@ namespace Variables
                                 }
                             }
 
-                            if (IsExpectingContainer() && IsContainerNode()) NowExpectsVariable(true);
+                            if (IsExpectingContainer() && IsContainerNode() && !m_XML.IsEmptyElement) NowExpectsVariable(true);
                             break;
                         case XmlNodeType.EndElement:
                             if (IsExpectingVariable() && IsContainerNode()) NowExpectsVariable(false);
@@ -256,6 +260,7 @@ namespace Variables
                 m_XML.ResetState();
             }
             catch (XmlException) { }
+            finally { m_XML.Close(); }
         }
 
         /// <summary>
@@ -265,7 +270,7 @@ namespace Variables
         /// </summary>
         void SkipNodeWithChilds()
         {
-            if (m_XML == null) return;
+            if (m_XML == null || m_XML.IsEmptyElement) return;
             int Level = 0;
             while (m_XML.Read())
             {
@@ -291,7 +296,7 @@ namespace Variables
         /// </summary>
         bool ParseVariableData(ref string TheName, ref string TheValue)
         {
-            if (m_XML == null) return false;
+            if (m_XML == null || m_XML.IsEmptyElement) return false;
             if (m_XML.HasAttributes)
             {
                 while (m_XML.MoveToNextAttribute())
