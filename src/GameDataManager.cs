@@ -16,54 +16,54 @@ public class GameDataManager
 	{
 		texts = new Dictionary<string, DialogTextManager>();
 
-		XMLVarReader readx = new XMLVarReader();
+		XMLVarReader reader = new XMLVarReader();
 		Object textdata = Resources.Load("Texts/TextHolder");
-		TextAsset ass = textdata == null ? null : textdata as TextAsset;
+		TextAsset asset = textdata == null ? null : textdata as TextAsset;
 		
-		if (!ass) return;
-		string xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(GameTexts);
+		if (!asset) return;
+		string xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(GameTexts);
 
 		textdata = Resources.Load("Texts/SMS");
-		ass = textdata == null ? null : textdata as TextAsset;
+		asset = textdata == null ? null : textdata as TextAsset;
 
-		if (!ass) return;
-		xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(GameSMSTexts);
+		if (!asset) return;
+		xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(GameSMSTexts);
 
 		textdata = Resources.Load("Texts/Phone");
-		ass = textdata == null ? null : textdata as TextAsset;
+		asset = textdata == null ? null : textdata as TextAsset;
 		
-		if (!ass) return;
-		xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(PhoneTexts);
+		if (!asset) return;
+		xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(PhoneTexts);
 
 		textdata = Resources.Load("Texts/Quests");
-		ass = textdata == null ? null : textdata as TextAsset;
+		asset = textdata == null ? null : textdata as TextAsset;
 		
-		if (!ass) return;
-		xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(QuestTexts);
+		if (!asset) return;
+		xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(QuestTexts);
 
 		textdata = Resources.Load("Texts/Names");
-		ass = textdata == null ? null : textdata as TextAsset;
+		asset = textdata == null ? null : textdata as TextAsset;
 		
-		if (!ass) return;
-		xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(NameTexts);
+		if (!asset) return;
+		xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(NameTexts);
 
 		textdata = Resources.Load("Texts/Phase_1");
-		ass = textdata == null ? null : textdata as TextAsset;
+		asset = textdata == null ? null : textdata as TextAsset;
 		
-		if (!ass) return;
-		xmltext = ass.ToString().Remove(0,1);
-		readx.PrepareXMLFromText(xmltext);
-		readx.FillVaribales(GameTexts);
+		if (!asset) return;
+		xmltext = asset.ToString().Remove(0,1);
+		reader.PrepareXMLFromText(xmltext);
+		reader.FillVaribales(GameTexts);
 	}
 
 	public void DoConsoleLogTexts()
@@ -72,12 +72,12 @@ public class GameDataManager
 	}
 	public void LogVars(VariablesManager What)
 	{
-		int tc = What.GetVariablesCount();
-		Debug.Log(tc);
-		string[] keys = new string[tc];
-		string[] values = new string[tc];
-		tc = What.FillVariables(ref keys, ref values);
-		for (int i=0; i<tc; i++)
+		int count = What.GetVariablesCount();
+		Debug.Log(count);
+		string[] keys = new string[count];
+		string[] values = new string[count];
+		count = What.FillVariables(ref keys, ref values);
+		for (int i=0; i<count; i++)
 		{
 			Debug.Log(keys[i] + " : " + values[i]);
 		}

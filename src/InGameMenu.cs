@@ -78,15 +78,15 @@ public class InGameMenu : MonoBehaviour {
 		_invalidSlotText = "InvalidSlot";
 
 	void Awake () {
-		_buttonDown = new bool[4];
-		_buttonHover = new bool[4];
-		_hasSave = new bool[3];
-		for (int i=0; i < 4; i++)
+		_buttonDown = new bool[BUTTON_COUNT];
+		_buttonHover = new bool[BUTTON_COUNT];
+		_hasSave = new bool[SLOT_COUNT];
+		for (int i=0; i < BUTTON_COUNT; i++)
 		{
 			_buttonDown[i] = false;
 			_buttonHover[i] = false;
 		}
-		for (int j=0; j < 3; j++)
+		for (int j=0; j < SLOT_COUNT; j++)
 		{
 			_hasSave[j] = SaveManager.PlayerHasSave(j+1);
 		}
@@ -221,7 +221,7 @@ public class InGameMenu : MonoBehaviour {
 
 	private void CheckSaves()
 	{
-		for (int i=0; i < 3; i++)
+		for (int i=0; i < SLOT_COUNT; i++)
 		{
 			_hasSave[i] = SaveManager.PlayerHasSave(i+1);
 		}

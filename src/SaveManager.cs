@@ -107,22 +107,22 @@ public static class SaveManager
         }
 
         // Splits the elapsed seconds into parts, then adds them and carries. Example: oldTime
-        // "01:59:50" and restTime 75 give sec2 15, min2 1 and hr2 0; the sums of 65 s and 60 min
-        // carry to "02:01:05".
-        int hr2 = 0, min2 = 0, sec2 = 0;
+        // "01:59:50" and restTime 75 give elapsedSec 15, elapsedMin 1 and elapsedHr 0; the sums of
+        // 65 s and 60 min carry to "02:01:05".
+        int elapsedHr = 0, elapsedMin = 0, elapsedSec = 0;
 
         //get sec
-        sec2 = restTime % 60;
-        restTime -= sec2;
+        elapsedSec = restTime % 60;
+        restTime -= elapsedSec;
         //get min
-        min2 = restTime / 60;
-        hr2 = min2 / 60;
-        min2 = min2 % 60;
+        elapsedMin = restTime / 60;
+        elapsedHr = elapsedMin / 60;
+        elapsedMin = elapsedMin % 60;
 
         //count sec
-        sec += sec2;
-        min += min2;
-        hr += hr2;
+        sec += elapsedSec;
+        min += elapsedMin;
+        hr += elapsedHr;
         if (sec >= 60)
         {
             min += sec / 60;
@@ -165,14 +165,14 @@ public static class SaveManager
         {
             for (int i = 0; i < Items.Instance.itemList.Length; ++i)
             {
-                string s2 = thePlayerPre + "inv_item" +
-                            Items.Instance.itemList[i].name;
+                string key = thePlayerPre + INVENTORY_PREFIX + "item" +
+                             Items.Instance.itemList[i].name;
 
-                int q = PlayerPrefs.GetInt(s2, 0);
+                int q = PlayerPrefs.GetInt(key, 0);
 
                 if (q != 0)
                 {
-                    PlayerPrefs.SetInt(s2, 0);
+                    PlayerPrefs.SetInt(key, 0);
                 }
             }
 
@@ -185,12 +185,12 @@ public static class SaveManager
                     // valid position in that array.
                     int id = inv.items.list[i].id;
 
-                    string s2 = thePlayerPre + "inv_item" +
-                                Items.Instance.itemList[id].name;
+                    string key = thePlayerPre + INVENTORY_PREFIX + "item" +
+                                 Items.Instance.itemList[id].name;
 
-                    Debug.Log("Saving " + s2 + " / " + inv.items.list[i].quantity);
+                    Debug.Log("Saving " + key + " / " + inv.items.list[i].quantity);
 
-                    PlayerPrefs.SetInt(s2, inv.items.list[i].quantity);
+                    PlayerPrefs.SetInt(key, inv.items.list[i].quantity);
                 }
             }
             //Using code below we can spawn player in different places
@@ -310,11 +310,11 @@ public static class SaveManager
         {
             for (int i = 0; i < gv.count; ++i)
             {
-                string s2 = thePlayerPre + GAMEVAR_PREFIX + gv.variables[i];
+                string key = thePlayerPre + GAMEVAR_PREFIX + gv.variables[i];
 
-                if (PlayerPrefs.HasKey(s2))
+                if (PlayerPrefs.HasKey(key))
                 {
-                    gv.values[i] = PlayerPrefs.GetInt(s2);
+                    gv.values[i] = PlayerPrefs.GetInt(key);
                 }
 
                 Debug.Log("GameVar : " + gv.variables[i] + " = " + gv.values[i]);
@@ -331,18 +331,18 @@ public static class SaveManager
                 // itemList; zero or missing entries add nothing.
                 for (int i = 0; i < Items.Instance.itemList.Length; ++i)
                 {
-                    string s2 = thePlayerPre + "inv_item" +
-                                Items.Instance.itemList[i].name;
+                    string key = thePlayerPre + INVENTORY_PREFIX + "item" +
+                                 Items.Instance.itemList[i].name;
 
                     int q = 0;
-                    if (PlayerPrefs.HasKey(s2))
+                    if (PlayerPrefs.HasKey(key))
                     {
-                        q = PlayerPrefs.GetInt(s2);
+                        q = PlayerPrefs.GetInt(key);
                     }
 
                     if (q > 0)
                     {
-                        Debug.Log("Items : " + s2 + " / " + q);
+                        Debug.Log("Items : " + key + " / " + q);
 
                         inv.AddItem(i, q);
                     }
@@ -393,9 +393,8 @@ public static class SaveManager
     {
         string thePlayerPre = player.ToString() + "_";
 
-        int stage = PlayerPrefs.GetInt(thePlayerPre +
-                                       GAMEVAR_PREFIX + _episodeNumberVar, 0);
-        return stage;
+        return PlayerPrefs.GetInt(thePlayerPre +
+                                  GAMEVAR_PREFIX + _episodeNumberVar, 0);
     }
 
     public static string GetSaveTime(int player)
@@ -408,9 +407,8 @@ public static class SaveManager
     public static int GetVariable(int player, string name)
     {
         string thePlayerPre = player.ToString() + "_";
-        string s = thePlayerPre + GAMEVAR_PREFIX + name;
 
-        return PlayerPrefs.GetInt(s, 0);
+        return PlayerPrefs.GetInt(thePlayerPre + GAMEVAR_PREFIX + name, 0);
     }
 
     /// <summary>
@@ -453,10 +451,10 @@ public static class SaveManager
     {
         string thePlayerPre = plr.ToString() + "_";
 
-        string s = thePlayerPre + "inv_itemGold";
-        int gold = PlayerPrefs.GetInt(s, 0);
+        string key = thePlayerPre + INVENTORY_PREFIX + "itemGold";
+        int gold = PlayerPrefs.GetInt(key, 0);
         gold += cnt;
-        PlayerPrefs.SetInt(s, gold);
+        PlayerPrefs.SetInt(key, gold);
         PlayerPrefs.Flush(false);
     }
 }
