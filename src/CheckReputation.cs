@@ -25,17 +25,17 @@ public class CheckReputation : ScriptConditionCheck
 		int value = 0;
 		GameVariables gameVariables = GameVariables.Instance;
 
-		int count = 0;
+		int index = 0;
 		// Linear search by exact name; the first match wins.
-		while(count < gameVariables.characterCount && characterName != gameVariables.characterNames[count])
+		while(index < gameVariables.characterCount && characterName != gameVariables.characterNames[index])
 		{
-			++count;
+			++index;
 		}
 		// When the name is not found, value stays 0, so an unknown character behaves as one with
 		// zero reputation (for example, ValueEqual 0 passes).
-		if(count < gameVariables.characterCount)
+		if(index < gameVariables.characterCount)
 		{
-			value = gameVariables.reputation[count];
+			value = gameVariables.reputation[index];
 		}
 		
 		switch(VariableCompareType)

@@ -24,22 +24,22 @@ public class ScriptConditionSet : ScriptConditionModify {
 		// single-time setter.
 		_hasBeenApplied = true;
 		GameVariables gameVariables = GameVariables.Instance;
-		for (int count = 0; count < gameVariables.count; ++count)
+		for (int i = 0; i < gameVariables.count; ++i)
 		{
 			// Only the first variable with this name is changed; the loop stops after it.
-			if(gameVariables.variables[count] == Variable)
+			if(gameVariables.variables[i] == Variable)
 			{
 				if (!Relative)
                 {
-                    gameVariables.values[count] = Value;
+                    gameVariables.values[i] = Value;
 				}
 				else 
 				{
 					// With Relative set, a negative Value lowers the variable.
-					gameVariables.values[count] += Value;
+					gameVariables.values[i] += Value;
 				}
 				
-			print("Set " + Variable + " to "+gameVariables.values[count]);
+			print("Set " + Variable + " to "+gameVariables.values[i]);
 
                 if (!silent)
                 {

@@ -21,17 +21,17 @@ public class ScriptCondtionalEntityBase : Switchable
 		for(int i = 0; i < gameObject.transform.childCount; ++i)
 		{
 			Transform t = gameObject.transform.GetChild(i);
-			ScriptConditionCheck act;
-			act = t.gameObject.GetComponent<ScriptConditionCheck>();
-			if(act != null)
+			ScriptConditionCheck check;
+			check = t.gameObject.GetComponent<ScriptConditionCheck>();
+			if(check != null)
 			{
-				_checks.Add(act);
+				_checks.Add(check);
 			}
-			ScriptConditionModify act2;
-			act2 = t.gameObject.GetComponent<ScriptConditionModify>();
-			if(act2 != null)
+			ScriptConditionModify modifier;
+			modifier = t.gameObject.GetComponent<ScriptConditionModify>();
+			if(modifier != null)
 			{
-				_sets.Add(act2);
+				_sets.Add(modifier);
 			}
 		}
 		

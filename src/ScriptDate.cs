@@ -61,9 +61,9 @@ public class ScriptDate : MonoBehaviour {
 	
 	public void Die()
 	{
-		Date a = new Date();
-		a.Copy(GetRemainingTime());
-		AdvanceTime(a);
+		Date remaining = new Date();
+		remaining.Copy(GetRemainingTime());
+		AdvanceTime(remaining);
 	}
 	
 	public void SetDeathTimer(Date d)

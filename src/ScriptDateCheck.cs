@@ -29,8 +29,8 @@ public class ScriptDateCheck : ScriptConditionCheck
 			return true;
 		}
 		
-		// The local copy hides the field; this.date is the configured date it is compared against.
-		Date date = _d.date;
-		return type == CheckType.GREATEROREQUAL ? date.IsGreaterOrEqual(this.date) : !date.IsGreaterOrEqual(this.date);
+		// date is the configured date the current one is compared against.
+		Date current = _d.date;
+		return type == CheckType.GREATEROREQUAL ? current.IsGreaterOrEqual(date) : !current.IsGreaterOrEqual(date);
 	}
 }

@@ -17,7 +17,7 @@ public class ScriptDialogFrameReply : ScriptDialogNextRootItem {
 		
 		if(screenButtons == null) {
 			screenButtons = new Rect[screenCount];
-			float w = (float)Screen.width / (float)screenCount;
+			float w = (float)Screen.width / screenCount;
 			for(int i = 0; i < screenCount; i++) {
 				screenButtons[i].x = i * w;
 				screenButtons[i].y = 0;
@@ -27,12 +27,12 @@ public class ScriptDialogFrameReply : ScriptDialogNextRootItem {
 		}
 		if(interrupts != null) {
 			for(int i = 0; i < interrupts.Length; i++) {
-				int t = 0;
-				while(t < _nexts.Count && _nexts[t] != interrupts[i]) { 
-					t++; 
+				int idx = 0;
+				while(idx < _nexts.Count && _nexts[idx] != interrupts[i]) { 
+					idx++; 
 				}
-				if(t < _nexts.Count) {
-					_nexts.RemoveAt(t);
+				if(idx < _nexts.Count) {
+					_nexts.RemoveAt(idx);
 				}
 			}
 		}

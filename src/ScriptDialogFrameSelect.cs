@@ -74,9 +74,7 @@ public class ScriptDialogFrameSelect : ScriptDialogBaseRootItem {
 			}
 		}
 		
-		bool skipParams = ScriptDialogSkipParams.Instance.skipRequired;
-		
-		if(skipParams) {
+		if(ScriptDialogSkipParams.Instance.skipRequired) {
 		    if(_text != null && _text.NeedScreenClick()) {
 			_text.HandleScreenClick();
 		    } else if(_text != null && !_text.NeedScreenClick() && _active.Count == 1) {

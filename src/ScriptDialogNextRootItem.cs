@@ -29,18 +29,18 @@ public class ScriptDialogNextRootItem : ScriptDialogBaseRootItem {
         // before the next step opens anything.
         EnableElement(false);
         //hide parent if this script is called from inside dialog
-        int r = 0;
+        int result = 0;
         bool needToProcessNext = true;
-        // Only the first step whose conditions pass decides r: 1 keeps the dialogue open, 2 closes
-        // it and its parents, and 0 (no match, or neither kind) closes just the dialogue.
+        // Only the first step whose conditions pass decides result: 1 keeps the dialogue open, 2
+        // closes it and its parents, and 0 (no match, or neither kind) closes just the dialogue.
         for(int i = 0; i < _nexts.Count && needToProcessNext; ++i) {		
             if (_nexts[i].ConditionsMet()) {
                 if (_nexts[i].HasNextFrame())
                 {
-                    r = 1;
+                    result = 1;
                 } else if (_nexts[i].HasNextNotFrame())
                 {
-                    r = 2;
+                    result = 2;
                 }
                 needToProcessNext = false;
             }
@@ -50,10 +50,10 @@ public class ScriptDialogNextRootItem : ScriptDialogBaseRootItem {
         _hold = GameState.GetActiveDialog();
         if (_hold != null)
         {
-            if (r == 0)
+            if (result == 0)
             {
                 _hold.EnableElement(false);
-            } else if (r == 2)
+            } else if (result == 2)
             {
                 _hold.DisableElementAndParents();
             }
@@ -62,7 +62,7 @@ public class ScriptDialogNextRootItem : ScriptDialogBaseRootItem {
         // own code decides whether to act.
         for(int i = 0; i < _nexts.Count; ++i) {
             if(_nexts[i] != null) {
-                r |= _nexts[i].ProcessNext(true);
+                result |= _nexts[i].ProcessNext(true);
             }
         }
     }

@@ -53,15 +53,15 @@ public class ScriptDialogPlayerChoose : ScriptDialogBaseChildTextItem {
 
 	void DrawBox(Rect rc, Color clr)
 	{
-		GUIStyle style1 = new GUIStyle();
+		GUIStyle style = new GUIStyle();
 		Texture2D tex = new Texture2D(1, 1);
 
 		tex.SetPixel(0, 0, clr);
 		tex.Apply();
 
-		style1.normal.background = tex;
+		style.normal.background = tex;
 
-		GUI.Box(rc, GUIContent.none, style1);
+		GUI.Box(rc, GUIContent.none, style);
 	}
 
 	protected override void Start()

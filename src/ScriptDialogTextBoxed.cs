@@ -65,11 +65,11 @@ public class ScriptDialogTextBoxed : ScriptDialogBaseChildTextItem
 
 		TextFlusher.typeSound = typeSound;
 
-		string strTmp = OutputText();
+		string plainText = OutputText();
 		string pat = @"#([!nxi]|[0-9a-zA-Z]{8})";
 		System.Text.RegularExpressions.Regex rg = new System.Text.RegularExpressions.Regex(pat);
-		strTmp = rg.Replace(strTmp, string.Empty);
-		_length = strTmp.Length;
+		plainText = rg.Replace(plainText, string.Empty);
+		_length = plainText.Length;
 		_startedEndEffects = false;
 		
 	}
@@ -296,10 +296,10 @@ public class ScriptDialogTextBoxed : ScriptDialogBaseChildTextItem
 		else
 			GUI.depth = 39;
 
-		float tmp = 1f - Flash.GetCurAlpha();
+		float alpha = 1f - Flash.GetCurAlpha();
 		Color clrTmp = GUI.color;
 		float oldAlpha = clrTmp.a;
-		clrTmp.a = tmp;
+		clrTmp.a = alpha;
 		GUI.color = clrTmp;
 
 		//name area

@@ -37,13 +37,13 @@ public class ScriptInteractiveObject : ScriptCondtionalEntityBase
 	{
 		base.Awake ();
 		_isCursorOnCollider = false;
-		Transform myTrans = transform.parent;
-		if (!myTrans)
+		Transform parentTrans = transform.parent;
+		if (!parentTrans)
 		{
 			print ("Interactive object " + gameObject.name + " should have a Layer parent.");
 			return; // no parent layer
 		}
-		if (myTrans.GetComponent<ItemCloseUp>() != null)
+		if (parentTrans.GetComponent<ItemCloseUp>() != null)
 		{
 			_parentIsBG = false;
 		}
@@ -87,11 +87,11 @@ public class ScriptInteractiveObject : ScriptCondtionalEntityBase
 				Vector3 markPos = GetComponent<Collider>().bounds.center;
 				markPos.z -= Camera.main.transform.position.z;
 				markPos = Camera.main.WorldToScreenPoint(markPos);
-				float tempS = (Screen.width < Screen.height ? Screen.width : Screen.height) * ObjectHint.Instance.markSize;
-				_markArea.x = markPos.x - tempS / 2.0f;
-				_markArea.y = Screen.height - markPos.y - tempS / 2.0f;
-				_markArea.width = tempS;
-				_markArea.height = tempS;
+				float markSize = (Screen.width < Screen.height ? Screen.width : Screen.height) * ObjectHint.Instance.markSize;
+				_markArea.x = markPos.x - markSize / 2.0f;
+				_markArea.y = Screen.height - markPos.y - markSize / 2.0f;
+				_markArea.width = markSize;
+				_markArea.height = markSize;
 			}
 		}
 		if (!_hidden && gameObject.activeInHierarchy && objImage != null && objImage.Length > 0 && _curImg >= 0 && _curImg < objImage.Length)

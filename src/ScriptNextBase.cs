@@ -21,14 +21,14 @@ public class ScriptNextBase : ScriptCondtionalEntityBase {
 
 	public override bool EnableElement(bool bEnable)
 	{
-		bool b = base.EnableElement(bEnable);
-		if(b == false && waitsForConditions == true) {
+		bool result = base.EnableElement(bEnable);
+		if(result == false && waitsForConditions == true) {
 			// A failed enable is reported as success and the object stays active so that Update
 			// keeps running the poll.
-			b = true;
+			result = true;
 			ObjectActivationUtils.SetActive(gameObject, true);
 		}
-		return b;
+		return result;
 	}
 	
 	protected override void Update() {

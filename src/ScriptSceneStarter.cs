@@ -91,7 +91,7 @@ public class ScriptSceneStarter : MonoBehaviour
                 g.name != "SteamObject")
             {
                 Component[] comps = g.GetComponents<Component>();
-                bool behavioursAreChildren = false;
+                bool hasSwitchable = false;
                 if (comps != null)
                 {
                     for (int j = 0; j < comps.Length; j++)
@@ -100,12 +100,12 @@ public class ScriptSceneStarter : MonoBehaviour
                         if (sw != null)
                         {
                             sw.EnableElement(false);
-                            behavioursAreChildren = true;
+                            hasSwitchable = true;
                         }
                     }
                 }
 
-                if (!behavioursAreChildren)
+                if (!hasSwitchable)
                 {
                     ObjectActivationUtils.SetActive(g, false);
                 }

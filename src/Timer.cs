@@ -34,19 +34,19 @@ public class Timer : ScriptConditionModify {
 		transform.parent = Camera.main.transform;
 		
 		if(action != null) {
-			ScriptNextDialogFrame t = null;
+			ScriptNextDialogFrame frame = null;
 			for(int i = 0; i < action.Length; i++) {
-				t = action[i];
-				if(t != null) {
-					t.transform.parent = transform;
-					if(t.nextDialog != null) {
-						t.nextDialog.transform.parent = t.transform;
+				frame = action[i];
+				if(frame != null) {
+					frame.transform.parent = transform;
+					if(frame.nextDialog != null) {
+						frame.nextDialog.transform.parent = frame.transform;
 					}
-					if(t.effect != null) {
-						t.effect.transform.parent = t.transform;
+					if(frame.effect != null) {
+						frame.effect.transform.parent = frame.transform;
 					}
-					if(t.itemToShow != null) {
-						t.itemToShow.transform.parent = t.transform;
+					if(frame.itemToShow != null) {
+						frame.itemToShow.transform.parent = frame.transform;
 					}
 				}
 			}
@@ -91,9 +91,8 @@ public class Timer : ScriptConditionModify {
 		Date curTreshold = new Date();
 		curTreshold.Copy(date);
 		curTreshold.Add(_startDate);
-		Date prog = _gDate.date;
 		
-		return prog.IsGreaterOrEqual(curTreshold);
+		return _gDate.date.IsGreaterOrEqual(curTreshold);
 	}
 	
 	public bool ShouldStartAfterLoad() {

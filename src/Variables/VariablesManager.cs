@@ -49,11 +49,11 @@ namespace Variables
         /// </summary>
         public int FillVariables(ref string[] Names, ref string[] Values)
         {
-            int counter = Names.Length > Values.Length ? Names.Length : Values.Length;
+            int limit = Names.Length > Values.Length ? Names.Length : Values.Length;
             int Filled = 0;
             foreach (DictionaryEntry entry in m_NamedVars)
             {
-                if (Filled >= counter) return Filled;
+                if (Filled >= limit) return Filled;
                 Names[Filled] = entry.Key.ToString();
                 Values[Filled] = entry.Value.ToString();
                 Filled++;
