@@ -18,17 +18,17 @@ public class AddContact : ScriptConditionModify
         // Marked as applied before the search, so a name that is not found still uses up a
         // single-time modifier.
         _hasBeenApplied = true;
-        PhoneContact[] ph = ScriptPhoneItem.Instance.contacts;
-        if (ph != null)
+        PhoneContact[] contacts = ScriptPhoneItem.Instance.contacts;
+        if (contacts != null)
         {
-            for (int i = 0; i < ph.Length; ++i)
+            for (int i = 0; i < contacts.Length; ++i)
             {
                 // The match is exact and case-sensitive, and only the first contact with that name
                 // is changed.
-                if (contact.Equals(ph[i].contactName))
+                if (contact.Equals(contacts[i].contactName))
                 {
                     print("Added " + contact + " to phone");
-                    ph[i].isKnown = true;
+                    contacts[i].isKnown = true;
                     return;
                 }
             }

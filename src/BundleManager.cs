@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 public static class BundleManager
 {
-	static Dictionary<string, AssetBundle> _cb;
+	static Dictionary<string, AssetBundle> _contentBundles;
 
 		private static Dictionary<string,AssetBundle> _bundles=null;
 
 	private static void Init()
 	{
 		_bundles = new Dictionary<string,AssetBundle>();
-		_cb = new Dictionary<string, AssetBundle>();
+		_contentBundles = new Dictionary<string, AssetBundle>();
 	}
 
 	public static void AddBundle(string name, AssetBundle bnd)
@@ -23,36 +23,36 @@ public static class BundleManager
 	}
 	public static void AddContentBundle(string name, AssetBundle bnd)
 	{
-		if (_cb == null) Init();
-		if (!_cb.ContainsKey(name))
+		if (_contentBundles == null) Init();
+		if (!_contentBundles.ContainsKey(name))
 		{
-			_cb.Add(name,bnd);
+			_contentBundles.Add(name,bnd);
 		}
 	}
 
 	public static AssetBundle GetBundle(string name)
 	{
-		if (_bundles == null || _cb == null) Init();
+		if (_bundles == null || _contentBundles == null) Init();
 		if (_bundles.ContainsKey(name))
 		{
 			return _bundles[name];
 		}
-		if (_cb.ContainsKey(name))
+		if (_contentBundles.ContainsKey(name))
 		{
-			return _cb[name];
+			return _contentBundles[name];
 		}
 		return null;
 	}
 
 		public static Object LoadContent(string name, System.Type type)
 	{
-		if (_cb == null) Init();
-		var _bnd = new List<string> (_cb.Keys);
-		for (int i=0;i<_bnd.Count;i++)
+		if (_contentBundles == null) Init();
+		var names = new List<string> (_contentBundles.Keys);
+		for (int i=0;i<names.Count;i++)
 		{
-			if (_cb[_bnd[i]].Contains(name))
+			if (_contentBundles[names[i]].Contains(name))
 			{
-				return _cb[_bnd[i]].LoadAsset(name,type);
+				return _contentBundles[names[i]].LoadAsset(name,type);
 			}
 		}
 		return null;
@@ -60,7 +60,7 @@ public static class BundleManager
 
 	public static void UnloadBundle(string name)
 	{
-		if (_bundles == null || _cb == null) Init();
+		if (_bundles == null || _contentBundles == null) Init();
 		if (_bundles.ContainsKey(name))
 		{
 			Debug.Log("BM : Unloading "+name);
@@ -71,23 +71,23 @@ public static class BundleManager
 
 	public static void UnloadAll()
 	{
-		if (_bundles == null || _cb == null) return;
-		var _bnd = new List<string>(_bundles.Keys);
-		for (int i=0;i<_bnd.Count;i++)
+		if (_bundles == null || _contentBundles == null) return;
+		var names = new List<string>(_bundles.Keys);
+		for (int i=0;i<names.Count;i++)
 		{
-			string curbndname = _bnd[i];
-			if (_bundles[curbndname] != null)
-			_bundles[curbndname].Unload(false);
-			_bundles.Remove(curbndname);
+			string bundleName = names[i];
+			if (_bundles[bundleName] != null)
+			_bundles[bundleName].Unload(false);
+			_bundles.Remove(bundleName);
 		}
 
-		_bnd = new List<string>(_cb.Keys);
-		for (int i=0;i<_bnd.Count;i++)
+		names = new List<string>(_contentBundles.Keys);
+		for (int i=0;i<names.Count;i++)
 		{
-			string curbndname = _bnd[i];
-			if (_cb[curbndname] != null)
-				_cb[curbndname].Unload(false);
-			_cb.Remove(curbndname);
+			string bundleName = names[i];
+			if (_contentBundles[bundleName] != null)
+				_contentBundles[bundleName].Unload(false);
+			_contentBundles.Remove(bundleName);
 		}
 	}
 

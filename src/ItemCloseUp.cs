@@ -190,8 +190,8 @@ public class ItemCloseUp : Switchable
 				if(bc)
 				{
 					bc.enabled = true;
-					RaycastHit hit1;
-					if( bc.Raycast(ray, out hit1, 100) )
+					RaycastHit hit;
+					if( bc.Raycast(ray, out hit, 100) )
 					{
 						if( activeZoomIO == -1 || _interactives[i].IsCloserToCam(_interactives[activeZoomIO]) || (_interactives[activeZoomIO].colliderPriority < _interactives[i].colliderPriority) )
 						{
@@ -240,8 +240,7 @@ public class ItemCloseUp : Switchable
 
 			_finalPosition.x = (vsTR.x + vsBL.x) / 2;//middle of the screen by X
 			_finalPosition.y = (vsTR.y + vsBL.y) / 2;//middle of the screen by Y
-			float z = 1.0f;
-			_finalPosition.z = z + Camera.main.transform.position.z;
+			_finalPosition.z = 1.0f + Camera.main.transform.position.z;
 
 			transform.position = _finalPosition;
 

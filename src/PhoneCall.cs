@@ -62,8 +62,8 @@ public class PhoneCall : ScriptDialogHolder
 		
 		float ar = _incTexCoords.width / _incTexCoords.height;
 		
-		float w = (float)Screen.width;
-		float h = (float)Screen.height;
+		float w = Screen.width;
+		float h = Screen.height;
 		
 		if (h * ar > w)
 		{
@@ -236,9 +236,9 @@ public class PhoneCall : ScriptDialogHolder
 		{ // opened!
 			if (_toggler != null && !_toggler.HasFinished())
 			{
-				Color temp2 = GUI.color;
-				temp2.a = _toggler.GetAlpha();
-				GUI.color = temp2;
+				Color guiColor = GUI.color;
+				guiColor.a = _toggler.GetAlpha();
+				GUI.color = guiColor;
 				GUI.DrawTextureWithTexCoords(_toggler.GetCurRect(), p.phoneWindows, _incTexCoords);
 				return;
 			}
@@ -255,9 +255,9 @@ public class PhoneCall : ScriptDialogHolder
 			{
 				if (_toggler != null && !_toggler.HasFinished() && _result != 4)
 				{
-					Color temp2 = GUI.color;
-					temp2.a = _toggler.GetAlpha();
-					GUI.color = temp2;
+					Color guiColor = GUI.color;
+					guiColor.a = _toggler.GetAlpha();
+					GUI.color = guiColor;
 					GUI.DrawTextureWithTexCoords(_toggler.GetCurRect(), p.phoneWindows, _incTexCoords);
 					return;
 				}

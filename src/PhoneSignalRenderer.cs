@@ -133,7 +133,7 @@ public class PhoneSignalRenderer : MonoBehaviour
 			// Quad vertices must be ordered V3,V2,V0,V1
 			// Sort a
 			int leftmost = 0;
-			for (int i=1; i<4; ++i)
+			for (int i=1; i<_numVerts; ++i)
 				if ( _x[i] < _x[leftmost] )
 					leftmost = i;
 			
@@ -152,8 +152,8 @@ public class PhoneSignalRenderer : MonoBehaviour
 			tmp = _y[2]; _y[2] = _y[topmost]; _y[topmost] = tmp;
 			
 			// Sort other two points
-			int y1v0 = _y[0] < _y[1] ? 0 : 1;
-			int y1v2 = 1 - y1v0;
+			int lowerIndex = _y[0] < _y[1] ? 0 : 1;
+			int upperIndex = 1 - lowerIndex;
 			
 			_v[0].x = _x[3];
 			_v[0].y = _y[3];
@@ -161,11 +161,11 @@ public class PhoneSignalRenderer : MonoBehaviour
 			_v[1].x = _x[2];
 			_v[1].y = _y[2];
 		
-			_v[2].x = _x[y1v2];
-			_v[2].y = _y[y1v2];
+			_v[2].x = _x[upperIndex];
+			_v[2].y = _y[upperIndex];
 		
-			_v[3].x = _x[y1v0];
-			_v[3].y = _y[y1v0];
+			_v[3].x = _x[lowerIndex];
+			_v[3].y = _y[lowerIndex];
 		}
 		
 		// Screen clipping

@@ -17,17 +17,17 @@ public class RemoveContact : ScriptConditionModify
         }
         // The modifier is used up even when no contact matches the name.
         _hasBeenApplied = true;
-        PhoneContact[] ph = ScriptPhoneItem.Instance.contacts;
-        if (ph != null)
+        PhoneContact[] contacts = ScriptPhoneItem.Instance.contacts;
+        if (contacts != null)
         {
-            for (int i = 0; i < ph.Length; ++i)
+            for (int i = 0; i < contacts.Length; ++i)
             {
                 // Exact, case-sensitive match; only the first contact with that name is changed,
                 // and no contacts array means nothing happens.
-                if (contact.Equals(ph[i].contactName))
+                if (contact.Equals(contacts[i].contactName))
                 {
                     print("Removed " + contact + " from phone");
-                    ph[i].isKnown = false;
+                    contacts[i].isKnown = false;
                     return;
                 }
             }

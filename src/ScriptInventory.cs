@@ -289,7 +289,7 @@ public class ScriptInventory : MonoBehaviour
             float vSep = itemSpace * _itemArea_act.width;
             int cnt = items.list.Count;
             int hq = Mathf.FloorToInt((_itemArea_act.width - w) / (w + hSep)) + 1;
-            int vq = Mathf.CeilToInt((float)(cnt) / (float)hq);
+            int vq = Mathf.CeilToInt((float)cnt / hq);
             if (vq == 0) vq = 1;
 
             _itemArea_act.height = vq * (vSep + h);

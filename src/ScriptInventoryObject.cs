@@ -4,19 +4,19 @@ using UnityEngine;
 public class ScriptInventoryObject : ScriptObjectDescription
 {
     public int id;
-    private InventoryObjectHolder _hld;
+    private InventoryObjectHolder _holder;
 
     protected override void Awake()
     {
         base.Awake();
-        _hld = transform.parent.GetComponent<InventoryObjectHolder>();
+        _holder = transform.parent.GetComponent<InventoryObjectHolder>();
     }
 
     public void DestroyItem()
     {
-        if (_hld != null)
+        if (_holder != null)
         {
-            _hld.UnregisterItem();
+            _holder.UnregisterItem();
         }
         Destroy(gameObject);
     }

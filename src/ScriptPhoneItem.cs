@@ -31,7 +31,7 @@ public class ScriptPhoneItem : ScriptInventoryObject
     private GUIStyle _exitStyle;
     private Rect _contactArea;
     private Rect _contactArea_act;
-    private Rect _car;
+    private Rect _contactRect;
     private Rect _avatar;
     private Rect _contactBarTexCoords;
     private GUIStyle _style;
@@ -215,25 +215,25 @@ public class ScriptPhoneItem : ScriptInventoryObject
         {
             if ( contacts[ p ].isKnown )
             {
-                _car.x = 0;
-                _car.y = known * (contactHeight + contactSpace) * _contactArea.height;
-                _car.width = _contactArea_act.width;
-                _car.height = contactHeight * _contactArea.height;
-                _avatar.x = _car.x;
-                _avatar.y = _car.y;
-                _avatar.height = _car.height;
+                _contactRect.x = 0;
+                _contactRect.y = known * (contactHeight + contactSpace) * _contactArea.height;
+                _contactRect.width = _contactArea_act.width;
+                _contactRect.height = contactHeight * _contactArea.height;
+                _avatar.x = _contactRect.x;
+                _avatar.y = _contactRect.y;
+                _avatar.height = _contactRect.height;
                 _avatar.width = _avatar.height;
 
                 if (BottomDialogBlueDefaultParams.Instance.interfaceAtlas != null)
                 {
 
-                    GUI.DrawTextureWithTexCoords( _car, BottomDialogBlueDefaultParams.Instance.interfaceAtlas, _contactBarTexCoords );
+                    GUI.DrawTextureWithTexCoords( _contactRect, BottomDialogBlueDefaultParams.Instance.interfaceAtlas, _contactBarTexCoords );
                 }
                 
                 if (contacts[p].avatar != null)
                     GUI.DrawTexture(_avatar, contacts[p].avatar, ScaleMode.ScaleToFit);
                 
-                if (GUI.Button(_car, contacts[ p ].GetName(), _style))
+                if (GUI.Button(_contactRect, contacts[ p ].GetName(), _style))
                 {
                     if (TouchIsNotADrag())
                     {
