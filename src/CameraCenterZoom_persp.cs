@@ -133,11 +133,10 @@ public class CameraCenterZoom_persp : SpecialEffect
             return;
         }
 
-        float newz = _camOldZ;
         float newx = 0f, newy = 0f;
 
         CorrectCamCoordinates(_cam.transform.position.x, _cam.transform.position.y,
-            newz, out newx, out newy);
+            _camOldZ, out newx, out newy);
 
         _cam.transform.Translate(
             newx - _cam.transform.position.x,

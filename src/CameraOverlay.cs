@@ -55,11 +55,11 @@ public class CameraOverlay : MonoBehaviour
     {
         if (_ovr != null && _ovr.overlayItems != null && _ovr.overlayItems.Length > 0)
         {
-            bool flg = true;
+            bool searching = true;
             _img = null;
             // Check all the cases.
             // The one that returns true FIRST gets drawn
-            for (int i = 0 ; i < _ovr.overlayItems.Length && flg; ++i)
+            for (int i = 0 ; i < _ovr.overlayItems.Length && searching; ++i)
             {   // Here, we need to check if the return value is true
                 if (_ovr.overlayItems[i].check == null || _ovr.overlayItems[i].check.Check())
                 {
@@ -80,19 +80,19 @@ public class CameraOverlay : MonoBehaviour
 
                             if (Screen.height * aspect > Screen.width)
                             {
-                                _rc.width = (float)Screen.width;
+                                _rc.width = Screen.width;
                                 _rc.height = Screen.width / aspect;
                             }
                             else
                             {
                                 _rc.width = Screen.height * aspect;
-                                _rc.height = (float)Screen.height;
+                                _rc.height = Screen.height;
                             }
                             _rc.x = (Screen.width - _rc.width)  * 0.5f;
                             _rc.y = (Screen.height - _rc.height) * 0.5f;
                         }
                     }
-                    flg = false;
+                    searching = false;
                 }
             }
         }

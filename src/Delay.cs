@@ -55,8 +55,7 @@ public class Delay : SpecialEffect
         else
         {
             System.Random rand = new System.Random();
-            System.Double randDouble = rand.NextDouble();
-            _delay = minDelay + (maxDelay - minDelay) * (float)randDouble;
+            _delay = minDelay + (maxDelay - minDelay) * (float)rand.NextDouble();
         }
     }
 

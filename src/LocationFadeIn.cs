@@ -13,7 +13,7 @@ public class LocationFadeIn : ScriptConditionModify
 	private Vector3 _newPos = Vector3.zero;
 	private float _newOSize = 10.0f;
 	
-	private float _a = 0;
+	private float _alpha = 0;
 	private float _time = 0;
 	
 	private float _dx = 0.0f;
@@ -62,11 +62,11 @@ public class LocationFadeIn : ScriptConditionModify
 		
 		SaveColors();
 		
-		_a = 0;
+		_alpha = 0;
 		if (_newBG != null && _newBG.layers != null)
 		{
 			for( int i=0; i<_newBG.layers.Length; ++i )
-				_newBG.layers[i].SetAlpha(_a);
+				_newBG.layers[i].SetAlpha(_alpha);
 		}
 		_newBG.EnableElement( true );
 		// At this point, new scene is enabled, but doesn't display anything until
@@ -85,11 +85,11 @@ public class LocationFadeIn : ScriptConditionModify
 			return;
 	  	if (Time.time - _time < time)
 	  	{
-	  		_a = (Time.time - _time) / time;
+	  		_alpha = (Time.time - _time) / time;
 	  		if (_newBG != null && _newBG.layers != null)
 			{
 		  		for( int i=0; i<_newBG.layers.Length; ++i )
-					_newBG.layers[i].SetAlpha(_a);
+					_newBG.layers[i].SetAlpha(_alpha);
 			}
 			
 			if ( useNewLocSpawn )

@@ -6,7 +6,7 @@ public class ScriptChangeEnvironmentalLight : SpecialEffect
 	
 	public Color color;
 	
-	private float _int = 0.5f;
+	private float _oldIntensity = 0.5f;
 	private Light _ml;
 	private Color _oldColor;
 
@@ -36,7 +36,7 @@ public class ScriptChangeEnvironmentalLight : SpecialEffect
 		if (!_ml) 
 			return;
 		
-		_ml.intensity = _int;
+		_ml.intensity = _oldIntensity;
 		_ml.color = _oldColor;
 	}
 	
@@ -47,7 +47,7 @@ public class ScriptChangeEnvironmentalLight : SpecialEffect
 		if (!_ml) 
 			return;
 
-		_int = _ml.intensity;
+		_oldIntensity = _ml.intensity;
 		_ml.intensity = intensity;	
 		_oldColor = _ml.color;
 		_ml.color = color;

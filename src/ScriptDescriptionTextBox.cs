@@ -87,16 +87,16 @@ public class ScriptDescriptionTextBox : ScriptDialogBaseChildTextItem
 		_descTexCoords.y = 0.136f;
 		_descTexCoords.width = 1.0f;
 		_descTexCoords.height = 0.5f;
-		float acpr = _descTexCoords.width / _descTexCoords.height;
+		float aspect = _descTexCoords.width / _descTexCoords.height;
 		
-		if(screenH * acpr > screenW)
+		if(screenH * aspect > screenW)
 		{//by width
 			_descArea.width = screenW;
-			_descArea.height = screenW / acpr;
+			_descArea.height = screenW / aspect;
 		}
 		else
 		{//by height
-			_descArea.width = screenH * acpr;
+			_descArea.width = screenH * aspect;
 			_descArea.height = screenH;
 		}
 		
@@ -130,24 +130,24 @@ public class ScriptDescriptionTextBox : ScriptDialogBaseChildTextItem
 		_inspectTexCoords.y = 0.3945f;
 		_inspectTexCoords.width = 0.8027f;
 		_inspectTexCoords.height = 0.3027f;
-		acpr = _inspectTexCoords.width / _inspectTexCoords.height;
+		aspect = _inspectTexCoords.width / _inspectTexCoords.height;
 		
 		_inspectArea.x = _descArea.x + bdBlue.descInspectArea.x*_descArea.width;
 		_inspectArea.y = _descArea.y + bdBlue.descInspectArea.y*_descArea.height;
 		_inspectArea.height = bdBlue.descInspectArea.height*_descArea.height;
-		_inspectArea.width = _inspectArea.height * acpr;
+		_inspectArea.width = _inspectArea.height * aspect;
 		
 		
 		_takeTexCoords.x = 0.0f;
 		_takeTexCoords.y = 0.0f;
 		_takeTexCoords.width = 0.9179f;
 		_takeTexCoords.height = 0.3925f;
-		acpr = _takeTexCoords.width / _takeTexCoords.height;
+		aspect = _takeTexCoords.width / _takeTexCoords.height;
 		
 		_takeArea.x = _descArea.x + bdBlue.descTakeArea.x*_descArea.width;
 		_takeArea.y = _descArea.y + bdBlue.descTakeArea.y*_descArea.height;
 		_takeArea.height = bdBlue.descTakeArea.height*_descArea.height;
-		_takeArea.width = _takeArea.height * acpr;
+		_takeArea.width = _takeArea.height * aspect;
 		
 		
 		_inspectTextArea.x = _inspectArea.x + bdBlue.descInspectTextArea.x*_inspectArea.width;

@@ -12,9 +12,9 @@ public class ScriptHighlight : SpecialEffect
 	{
 		base.Awake();
 		
-		GameObject mlGO = GameObject.Find("Spot Light");
-		if (mlGO != null)
-			_sl = mlGO.GetComponent<Light>();
+		GameObject spotLightGO = GameObject.Find("Spot Light");
+		if (spotLightGO != null)
+			_sl = spotLightGO.GetComponent<Light>();
 		
 		if (_sl != null)
 		{
@@ -35,11 +35,11 @@ public class ScriptHighlight : SpecialEffect
 		_sl.color = color;
 		
 		Vector3 hwh = 0.5f * target.size; // Half of local box width and height
-		float hlh = hwh.x * target.transform.localScale.x;
-		if ( hwh.y * target.transform.localScale.y > hlh )
-			hlh = hwh.y * target.transform.localScale.y;
+		float halfExtent = hwh.x * target.transform.localScale.x;
+		if ( hwh.y * target.transform.localScale.y > halfExtent )
+			halfExtent = hwh.y * target.transform.localScale.y;
 		
-		_sl.spotAngle = 360 / Mathf.PI * Mathf.Atan(hlh / 20.0f);
+		_sl.spotAngle = 360 / Mathf.PI * Mathf.Atan(halfExtent / 20.0f);
 		
 		_sl.gameObject.active = true;
 		

@@ -5,7 +5,7 @@ public class ScriptVibrate : SpecialEffect
 	private float _startTime = 0.0f;
 	public float strength = 1.0f;
 	public float time = 1.0f;
-	private bool _flag = true;
+	private bool _centered = true;
 	
 	// Public interface
 	public override void Apply()
@@ -16,17 +16,17 @@ public class ScriptVibrate : SpecialEffect
 	
 	private void Update()
 	{
-		if ((Time.time - _startTime) < time || !_flag)
+		if ((Time.time - _startTime) < time || !_centered)
 		{
-			if (_flag)
+			if (_centered)
 			{
 				Camera.main.transform.Translate(0.1f*strength, 0, 0);
-				_flag = false;
+				_centered = false;
 			}
 			else
 			{
 				Camera.main.transform.Translate(-0.1f*strength, 0, 0);
-				_flag = true;
+				_centered = true;
 			}
 		}
 		else
